@@ -68,11 +68,8 @@ namespace Nexo_Import_Towarow_XLS
                     if (asor.JednostkiMiary.PobierzPodstawowaJednostkaMiary().JednostkaMiary != asor.Dane.JednostkiMiar.ElementAt(i).JednostkaMiary)
                     {
                         asor.JednostkiMiary.UsunJednostkeMiary(asor.Dane.JednostkiMiar.ElementAt(i).JednostkaMiary);
-                        // After a removal the index goes back to 0 and the loop's i++ then makes
-                        // it 1, so element 0 is not rechecked; the loop keeps removing until no
-                        // non-base unit is found from index 1 on, and stops when the count drops
-                        // to the number already checked.
-                        i = 0; //uff, udalo sie usunac drugi element (zwiekszyl sie o 1), ale i tak zaczynam sprawdzanie od poczatku , w ten sposob usune wszystkie niegłówne jm-ki
+                        // After a removal the loop's i++ turns -1 into 0, so the check restarts at element 0.
+                        i = -1; //uff, udalo sie usunac drugi element (zwiekszyl sie o 1), ale i tak zaczynam sprawdzanie od poczatku , w ten sposob usune wszystkie niegłówne jm-ki
                     }
                 }
                 }
@@ -205,12 +202,15 @@ namespace Nexo_Import_Towarow_XLS
             {   // jeśli cecha nie jest pusta to wybiera jej nazwę z listy wyboru w xaml'u , (jej wartość i tak ta sama)
                 string cechaOzn = ((DGVRow)this.dataGridView1.Items[i]).schemat.WybranePole;
                 string cechaWartosc = dTableRow.ItemArray[i].ToString();
-                // A result with CzyUsunac set stops the column loop, so columns to the right of
-                // that cell are not applied to this item.
+                // A result with CzyUsunac set stops the column loop and is handed on to the
+                // worker, which then deletes the item.
                 var returnMsg=Wyszukiwacz.ZnajdzCeche(cechaOzn,  cechaWartosc,  ref asor);
                 wO.DodajBledyPodOperacji(returnMsg);
                 if (returnMsg.CzyUsunac)
+                {
+                    wO.CzyUsunac = true;
                     break;
+                }
                 
             }
             wO.DodajBledyPodOperacji( Wyszukiwacz.Dodaj_DodajDostawce(ref asor, dTableRow, SchematImportu));

@@ -143,7 +143,7 @@ namespace Nexo_Import_Towarow_XLS
 				else if ((rozpoznajCombo.SelectedValue.ToString() == "Dowolne" &&
 					(schemat[i] == "Symbol" || schemat[i] == "Nazwa" || schemat[i] == "JednostkaMiaryPodstawowa-KodKreskowy" || schemat[i] == "DodatkowaJednostkaMiary-KodKreskowy" ||
 					schemat[i] == "JednostkaMiaryPodstawowa-KodKreskowyDodatkowy" || schemat[i] == "Producent-SymbolUKontrahenta" || schemat[i] == "DostawcaPodstawowy-SymbolUKontrahenta" ||
-					 schemat[i] == "Opis" || schemat[i] == "Uwagi" || schemat[i] == "PLU")) || schemat[i].StartsWith("PoleWlasne"))
+					 schemat[i] == "Opis" || schemat[i] == "Uwagi" || schemat[i] == "JednostkaMiaryPodstawowa-KodPLU" || schemat[i].StartsWith("Pole Własne ")))
 				{
 					wybranoKluczRozpoznawaniaNaSchemacie = true;
 				}
@@ -558,10 +558,9 @@ namespace Nexo_Import_Towarow_XLS
 			{
 				string wybranyRodzajOperacji = "";
 
-				// BeginInvoke queues this read and returns at once, so on this same tick
-				// wybranyRodzajOperacji may still be the empty string when it is compared below,
-				// and then no operation is started.
-				this.Dispatcher.BeginInvoke(new Action(() =>
+				// Invoke waits for the read on the UI thread, so wybranyRodzajOperacji is set
+				// before it is compared below.
+				this.Dispatcher.Invoke(new Action(() =>
 				{
 					wybranyRodzajOperacji = comboBoxRodzajAutoOperacji.Text.ToString();
 				}));
@@ -650,6 +649,7 @@ namespace Nexo_Import_Towarow_XLS
 
 		private void Button_Click(object sender, RoutedEventArgs e)
 		{
+			wczytajButton_Click(sender, e);
 		}
 
 		private void dgvButtonReset_Click(object sender, RoutedEventArgs e)

@@ -118,6 +118,9 @@ namespace Nexo_Import_Towarow_XLS
         public void InitializeComponent()
         {
             kreatorWindow = this;
+            kreatorWindow.Title = "Import Excel - Towary NEXO PREMIUM";
+            kreatorWindow.Height = 790;
+            kreatorWindow.Width = 1550;
             kreatorWindow.Closing += kreatorWindow_Closing;
             kreatorWindow.ContentRendered += kreatorWindow_ContentRendered;
             kreatorWindow.SizeChanged += kreatorWindow_SizeChanged;
@@ -128,11 +131,24 @@ namespace Nexo_Import_Towarow_XLS
             windowsFormsHost1.Child = webBrowser;
 
             rodzajeCombo = new ComboBox();
+            foreach (var rodzaj in new[] { "Towar", "Usługa", "Opakowanie", "Komplet" })
+            {
+                rodzajeCombo.Items.Add(rodzaj);
+            }
             vatTextBox = new TextBox();
             jmTextBox = new TextBox();
             ustawWszystkimCheckBox = new CheckBox();
+            ustawWszystkimCheckBox.Content = "Ustaw powyższe wartości dla wszystkich";
             skrocNazwyCheckBox = new CheckBox();
+            skrocNazwyCheckBox.Content = "Automatycznie skracaj nazwy i opisy";
             rozpoznajCombo = new ComboBox();
+            foreach (var klucz in new[] {
+                "Symbol", "Nazwa", "Kod kreskowy", "Symbol u Producenta", "Symbol u Dostawcy", "Nazwa u Producenta",
+                "Nazwa u Dostawcy", "Symbol u Dostawcy/Producenta", "Nazwa u Dostawcy/Producenta", "Opis", "Uwagi", "PLU",
+                "PW1", "PW2", "PW3", "PW4", "PW5", "PW6", "PW7", "PW8", "PW dowolne", "Dowolne" })
+            {
+                rozpoznajCombo.Items.Add(klucz);
+            }
             var panelUstawien = new StackPanel();
             panelUstawien.Children.Add(rodzajeCombo);
             panelUstawien.Children.Add(vatTextBox);
@@ -141,21 +157,21 @@ namespace Nexo_Import_Towarow_XLS
             panelUstawien.Children.Add(skrocNazwyCheckBox);
             panelUstawien.Children.Add(rozpoznajCombo);
 
-            usunCechyCheckBox = new CheckBox();
-            usunZdjeciaCheckBox = new CheckBox();
-            usunKodyCheckBox = new CheckBox();
-            usunDodakoweKodyPodstJmCheckBox = new CheckBox();
-            usunSkladnikiKompletuCheckBox = new CheckBox();
-            usunMaterialyCheckBox = new CheckBox();
-            usunDostawcowCheckBox = new CheckBox();
-            usunGrupyJpkCheckBox = new CheckBox();
-            usunWariantyCheckBox = new CheckBox();
-            usunProgiCenCheckBox = new CheckBox();
-            usunZamiennikiCheckBox = new CheckBox();
-            usunZalcznikiCheckBox = new CheckBox();
-            nieZmieniajSymboluCheckBox = new CheckBox();
-            nieZmieniajNazwCheckBox = new CheckBox();
-            nieImportujJesliIstniejeCheckBox = new CheckBox();
+            usunCechyCheckBox = new CheckBox { Content = "Usuń cechy" };
+            usunZdjeciaCheckBox = new CheckBox { Content = "Usuń zdjęcia" };
+            usunKodyCheckBox = new CheckBox { Content = "Usuń dodatkowe jednostki miary" };
+            usunDodakoweKodyPodstJmCheckBox = new CheckBox { Content = "Usuń kody kreskowe jednostek miary" };
+            usunSkladnikiKompletuCheckBox = new CheckBox { Content = "Usuń składniki kompletu" };
+            usunMaterialyCheckBox = new CheckBox { Content = "Usuń materiały" };
+            usunDostawcowCheckBox = new CheckBox { Content = "Usuń dostawców" };
+            usunGrupyJpkCheckBox = new CheckBox { Content = "Usuń grupy JPK" };
+            usunWariantyCheckBox = new CheckBox { Content = "Usuń warianty modelu" };
+            usunProgiCenCheckBox = new CheckBox { Content = "Usuń progi cenowe" };
+            usunZamiennikiCheckBox = new CheckBox { Content = "Usuń zamienniki" };
+            usunZalcznikiCheckBox = new CheckBox { Content = "Usuń załączniki" };
+            nieZmieniajSymboluCheckBox = new CheckBox { Content = "Nie zmieniaj symbolu" };
+            nieZmieniajNazwCheckBox = new CheckBox { Content = "Nie zmieniaj nazwy" };
+            nieImportujJesliIstniejeCheckBox = new CheckBox { Content = "Nie importuj, jeśli towar istnieje" };
             var panelDodatkowychOpcji = new StackPanel();
             foreach (var opcja in new[] {
                 usunCechyCheckBox, usunZdjeciaCheckBox, usunKodyCheckBox, usunDodakoweKodyPodstJmCheckBox,
@@ -166,15 +182,20 @@ namespace Nexo_Import_Towarow_XLS
                 panelDodatkowychOpcji.Children.Add(opcja);
             }
             expanderDodatkoweOpcje = new Expander();
+            expanderDodatkoweOpcje.Header = "Dodatkowe opcje";
             expanderDodatkoweOpcje.Content = panelDodatkowychOpcji;
             panelUstawien.Children.Add(expanderDodatkoweOpcje);
 
             pomyslnieLabel = new Label();
+            pomyslnieLabel.Content = "0";
             blednieLabel = new Label();
+            blednieLabel.Content = "0";
             progressBar = new ProgressBar();
             zatrzymajButton = new Button();
+            zatrzymajButton.Content = "Zatrzymaj";
             zatrzymajButton.Click += zatrzymajButton_Click;
             pokazButton = new Button();
+            pokazButton.Content = "Pokaż raport";
             pokazButton.Click += pokazButton_Click;
             var panelPostepu = new StackPanel();
             panelPostepu.Children.Add(pomyslnieLabel);
@@ -184,18 +205,27 @@ namespace Nexo_Import_Towarow_XLS
             panelPostepu.Children.Add(pokazButton);
 
             var linkEmail = new Hyperlink();
+            linkEmail.Inlines.Add("Napisz e-mail");
             linkEmail.RequestNavigate += Email_RequestNavigate;
             var linkStrona = new Hyperlink();
+            linkStrona.Inlines.Add("Strona dostawcy");
             linkStrona.RequestNavigate += Strona_RequestNavigate;
             var linkInformacje = new Hyperlink();
+            linkInformacje.Inlines.Add("Informacje o programie");
             linkInformacje.RequestNavigate += Hyperlink_RequestNavigate;
             labelWersja = new TextBlock();
+            labelWersja.Text = "Dostawca Oprogramowania <NIP> wersja <WER> ";
             kupLabel = new Label();
+            kupLabel.Content = "Program działa w wersji demo.";
+            kupLabel.Visibility = Visibility.Collapsed;
             var linkKup = new Hyperlink();
+            linkKup.Inlines.Add("Kup licencję");
             linkKup.RequestNavigate += Hyperlink_RequestNavigate;
             labelWyslijSugestie = new Label();
+            labelWyslijSugestie.Content = "Zgłoś uwagę...";
             labelWyslijSugestie.MouseUp += labelWyslijSugestie_MouseUp;
             labelZglosBlad = new Label();
+            labelZglosBlad.Content = "Zgłoś błąd...";
             labelZglosBlad.MouseUp += labelZglosBlad_MouseUp;
             var panelInformacji = new StackPanel();
             panelInformacji.Children.Add(new TextBlock(linkEmail));
@@ -208,40 +238,62 @@ namespace Nexo_Import_Towarow_XLS
             panelInformacji.Children.Add(labelZglosBlad);
 
             radioDysk = new RadioButton();
+            radioDysk.Content = "Plik na dysku lokalnym:";
+            radioDysk.IsChecked = true;
             radioDysk.Checked += radioDysk_Checked;
             radioAdresWww = new RadioButton();
+            radioAdresWww.Content = "Plik o adresie www:";
             radioAdresWww.Checked += radioAdresWww_Checked;
             labelPodRadioButtons = new Label();
+            labelPodRadioButtons.Content = "Wczytaj plik importu:";
             sciezkaTextBox = new TextBox();
+            sciezkaTextBox.IsReadOnly = true;
             sciezkaTextBox.KeyDown += sciezkaTextBox_KeyDown;
             przegladajButton = new Button();
+            przegladajButton.Content = "Przeglądaj";
             przegladajButton.Click += przegladajButton_Click;
             wczytajButton = new Button();
+            wczytajButton.Content = "Wczytaj";
+            wczytajButton.IsEnabled = false;
             wczytajButton.Click += wczytajButton_Click;
             arkuszeCombo = new ComboBox();
             arkuszeCombo.SelectionChanged += arkuszeCombo_SelectionChanged;
             var ustawieniaCsvButton = new Button();
+            ustawieniaCsvButton.Content = "Ustawienia CSV";
             ustawieniaCsvButton.Click += Button_Click;
             zapiszSchematButton = new Button();
+            zapiszSchematButton.Content = "Zapisz schemat";
+            zapiszSchematButton.IsEnabled = false;
             zapiszSchematButton.Click += zapiszSchematButton_Click;
             otworzSchematButton = new Button();
+            otworzSchematButton.Content = "Wczytaj schemat";
+            otworzSchematButton.IsEnabled = false;
             otworzSchematButton.Click += otworzSchematButton_Click;
             wyczyscSchematButton = new Button();
+            wyczyscSchematButton.Content = "Wyczyść schemat";
             wyczyscSchematButton.Click += wyczyscSchematButton_Click;
             importButton = new Button();
+            importButton.Content = "IMPORTUJ TOWARY";
             importButton.Click += importButton_Click;
             updateButton = new Button();
+            updateButton.Content = "TYLKO AKTUALIZUJ";
             updateButton.Click += updateButton_Click;
             updImpButton = new Button();
+            updImpButton.Content = "AKTUALIZUJ / IMPORTUJ\nnowe towary";
             updImpButton.Click += updImpButton_Click;
             checkBoxAutoOperacje = new CheckBox();
+            checkBoxAutoOperacje.Content = "Automatycznie uruchamiaj operację";
             checkBoxAutoOperacje.Checked += checkBoxAutoOperacje_Checked;
             checkBoxAutoOperacje.Unchecked += checkBoxAutoOperacje_Unchecked;
             comboBoxRodzajAutoOperacji = new ComboBox();
+            comboBoxRodzajAutoOperacji.Items.Add("TYLKO IMPORT");
+            comboBoxRodzajAutoOperacji.Items.Add("TYLKO AKTUALIZACJA");
+            comboBoxRodzajAutoOperacji.Items.Add("AKTUALIZACJA I IMPORT");
             textBoxPowtarzajAutoCo = new TextBox();
             textBoxPowtarzajAutoCo.PreviewTextInput += NumberValidationTextBox;
             textBoxPowtarzajAutoCo.TextChanged += textBoxPowtarzajAutoCo_TextChanged;
             labelPozostaloMinut = new Label();
+            labelPozostaloMinut.Content = "...";
             var panelPliku = new StackPanel();
             panelPliku.Children.Add(radioDysk);
             panelPliku.Children.Add(radioAdresWww);
@@ -263,12 +315,21 @@ namespace Nexo_Import_Towarow_XLS
             panelPliku.Children.Add(labelPozostaloMinut);
 
             var poleComboFactory = new FrameworkElementFactory(typeof(ComboBox));
+            poleComboFactory.SetBinding(ComboBox.ItemsSourceProperty, new System.Windows.Data.Binding("schemat.ListaPolTw") { Mode = System.Windows.Data.BindingMode.OneWay });
+            poleComboFactory.SetBinding(ComboBox.SelectedItemProperty, new System.Windows.Data.Binding("schemat.WybranePole") { Mode = System.Windows.Data.BindingMode.TwoWay });
+            poleComboFactory.SetBinding(FrameworkElement.ToolTipProperty, new System.Windows.Data.Binding("Index") { Mode = System.Windows.Data.BindingMode.OneWay });
             poleComboFactory.AddHandler(ComboBox.SelectionChangedEvent, new SelectionChangedEventHandler(ComboBox_SelectionChanged));
             poleComboFactory.AddHandler(UIElement.PreviewMouseDownEvent, new MouseButtonEventHandler(ComboBox_PreviewMouseDown));
             var resetButtonFactory = new FrameworkElementFactory(typeof(Button));
+            resetButtonFactory.SetValue(ContentControl.ContentProperty, "X");
+            resetButtonFactory.SetBinding(FrameworkElement.ToolTipProperty, new System.Windows.Data.Binding("Index") { Mode = System.Windows.Data.BindingMode.OneWay });
             resetButtonFactory.AddHandler(Button.ClickEvent, new RoutedEventHandler(dgvButtonReset_Click));
             dataGridView1 = new DataGrid();
-            dataGridView1.Columns.Add(new DataGridTemplateColumn { CellTemplate = new DataTemplate { VisualTree = poleComboFactory } });
+            dataGridView1.AutoGenerateColumns = false;
+            dataGridView1.CanUserSortColumns = false;
+            dataGridView1.CanUserAddRows = false;
+            dataGridView1.Columns.Add(new DataGridTextColumn { Header = "Wczytany z pliku", Binding = new System.Windows.Data.Binding("ColExcel"), IsReadOnly = true });
+            dataGridView1.Columns.Add(new DataGridTemplateColumn { Header = "Wybrane pole", CellTemplate = new DataTemplate { VisualTree = poleComboFactory } });
             dataGridView1.Columns.Add(new DataGridTemplateColumn { CellTemplate = new DataTemplate { VisualTree = resetButtonFactory } });
 
             var panelGorny = new StackPanel();

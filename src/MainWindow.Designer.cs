@@ -232,6 +232,9 @@ namespace Nexo_Import_Towarow_XLS
             ComboboxLista.Add("Grupa JPK");
             ComboboxLista.Add("Przy Zmianie Wartości Pozycji");
             ComboboxLista.Add("Minimalna marża");
+            ComboboxLista.Add("Najniższa cena sprzedaży netto");
+            ComboboxLista.Add("Najniższa cena sprzedaży brutto");
+            ComboboxLista.Add("Usuń Towar");
 
             ComboboxLista.Add("JednostkaMiaryPodstawowa");
             ComboboxLista.Add("JednostkaMiaryPodstawowa-KodKreskowy");

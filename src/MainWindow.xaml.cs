@@ -213,6 +213,7 @@ namespace Nexo_Import_Towarow_XLS
                             //wysyłamy informację do gui o wyniku operacji
                             importWorker.ReportProgress(i * 100 / dTable.Rows.Count, dodanieAsortymentu);
                         }
+                        wynik = null;
                     }
                     else if (SchematImportu.Any(s => s.schemat.WybranePole.Contains("Model-")))
                     {
