@@ -240,7 +240,7 @@ namespace Nexo_Import_Towarow_XLS
         private WynikOperacji DodajTowar(ref IAsortyment asor, DataRow dTableRow)
         {
             WynikOperacji wO = new WynikOperacji();
-            WyszukiwaczUstawienia.RealizowanaOperacja = ERodzajDokonywanejOperacji.Import;
+            WyszukiwaczUstawienia.RealizowanaOperacja = ERodzajDokonywanejOperacji.Dodawanie;
             asor = managerAsor.Utworz();
             #region rzuc z usuwaj - Rodzaj Towaru
             // Kind codes: 1 goods, 2 service, 4 packaging, 8 kit. Any other value falls back to

@@ -7,10 +7,8 @@ using InsERT.Moria.Sfera;
 using InsERT.Moria.Asortymenty;
 using InsERT.Mox;
 using System.IO;
-using InsERT.Moria.Cechy;
 using InsERT.Moria.BibliotekaZalacznikow;
 using InsERT.Moria.BibliotekaDokumentow;
-using InsERT.Mox.DataAccess.EntityFramework;
 
 
 namespace Nexo_Import_Towarow_XLS

@@ -9,7 +9,6 @@ using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.PolaWlasne2;
 using InsERT.Moria.Sfera;
-using NexoAPI;
 
 
 namespace Nexo_Import_Towarow_XLS

@@ -53,7 +53,7 @@ namespace Nexo_Import_Towarow_XLS
                                     // The Sztuka fallback applies only when adding, so a new
                                     // product still gets a base unit. When updating, the product's
                                     // existing base unit is kept.
-                                    if(WyszukiwaczUstawienia.RodzajOperacji == ERodzajDokonywanejOperacji.Dodawanie)
+                                    if(WyszukiwaczUstawienia.RealizowanaOperacja == ERodzajDokonywanejOperacji.Dodawanie)
                                         asor.JednostkiMiary.DodajPodstawowaJednostkeMiary(managerJednostekMiar.DaneDomyslne.Sztuka);
                                     // The collected errors are cleared so that a later failure
                                     // message does not repeat them.

@@ -1,9 +1,7 @@
 using InsERT.Moria.Asortymenty;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Narzedzia.PolaWlasne2;
 using InsERT.Moria.PolaWlasne2;
 using InsERT.Moria.Sfera;
-using InsERT.Mox.DataAccess.EntityFramework;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,4 +1,3 @@
-using InsERT.Moria.API;
 using InsERT.Moria.Asortymenty;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;

@@ -405,24 +405,6 @@ namespace Nexo_Import_Towarow_XLS
                         }
                     }
                     break;
-                case "DostawcaPodstawowy-Usuń":
-                    if (!String.IsNullOrEmpty(wartosc))
-                    {
-                        try
-                        {
-                            bool? usun = GetBoolValue(wartosc, true);
-                            if (usun == true)
-                            {
-                                var dp = asor.Dostawcy.Podstawowy;
-                                asor.Dostawcy.Usun(dp.Podmiot);
-                            }
-                        }
-                        catch (Exception e)
-                        {
-                            wynikOperacji.Bledy += "Błąd podczas operacji DostawcaPodstawowy-Usuń: " + e.Message + "\n";
-                        }
-                    }
-                    break;
                 case "Dostawca-Usuń":
                     if (!String.IsNullOrEmpty(wartosc))
                     {

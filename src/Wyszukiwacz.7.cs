@@ -1,7 +1,5 @@
 using System;
-using InsERT.Moria.API;
 using InsERT.Moria.Asortymenty;
-using InsERT.Moria.Banki;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Magazyny;
 using InsERT.Moria.Klienci;
@@ -9,18 +7,10 @@ using InsERT.Moria.PolaWlasne2;
 using InsERT.Moria.Slowniki;
 using InsERT.Moria.Sfera;
 using InsERT.Moria.Promocje;
-using InsERT.Moria.Producenci;
-using InsERT.Moria.Rejestry;
 using System.Linq;
-using InsERT.Moria.Konfigurowalne;
 using InsERT.Moria.Flagi;
-using InsERT.Mox.Core;
 using InsERT.Moria.Waluty;
 using System.IO;
-using InsERT.Moria.RachunkiVAT;
-using InsERT.Moria.LimityKredytowe;
-using InsERT.Mox.EntityFrameworkSupport;
-using InsERT.Moria.ProceduryAnalizy;
 using InsERT.Moria.Zdjecia;
 
 namespace Nexo_Import_Towarow_XLS

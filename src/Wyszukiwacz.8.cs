@@ -5,23 +5,11 @@ using System.Linq;
 using InsERT;
 using ApiNexoDodatki2;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.ModelOrganizacyjny;
-using InsERT.Moria.API;
 using System.IO;
-using InsERT.Moria.Serializery.Indeksowanie;
-using InsERT.Moria.Zamienniki;
-using InsERT.Moria.Typy;
 using InsERT.Mox.ObiektyBiznesowe;
-using InsERT.Moria.Walidacja;
-using InsERT.Moria.Sektory;
 using InsERT.Moria.Magazyny;
-using InsERT.Moria.Serializery.Wymiana;
 using InsERT.Moria.Sfera;
 using InsERT.Moria.Asortymenty;
-using AssortmentModels;
-using AssortmentModels.Restrictions;
-using ApiModels.Models;
-using ApiModels;
 using System.Net.Configuration;
 
 namespace Nexo_Import_Towarow_XLS

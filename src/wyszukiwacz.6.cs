@@ -8,7 +8,6 @@ using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Sfera;
 using InsERT.Moria.Waluty;
-using InsERT.Mox.ObiektyBiznesowe.Portable;
 using System.Collections.Generic;
 
 namespace Nexo_Import_Towarow_XLS
@@ -20,7 +19,7 @@ namespace Nexo_Import_Towarow_XLS
             WynikOperacji wynikOperacji = new WynikOperacji();
             // Dostawca
             string Dostawca_SymbolPodmiotu = null;
-            string Dostawca_SymbolUKontrahenta = null;
+            string Dostawca_SymbolUKontrahenta = "";
             string Dostawca_NazwaUKontrahenta = null;
             string Dostawca_Ocena = null;
             string Dostawca_Uwagi = null;
