@@ -13,7 +13,6 @@ using InsERT.Mox.ObiektyBiznesowe;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria;
 using System.Windows.Interop;
-using InsERT.Mox.DataAccess.EntityFramework;
 using System.Runtime.CompilerServices;
 
 namespace Nexo_Import_Towarow_XLS

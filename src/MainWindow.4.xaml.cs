@@ -12,9 +12,7 @@ using System.Windows.Controls;
 using InsERT.Moria.CennikiICeny;
 using InsERT.Mox.ObiektyBiznesowe;
 using System.Data.SqlClient;
-using InsERT.Moria.API;
 using OfficeOpenXml;
-using InsERT.Moria.DaneDomyslne;
 using System.Data.Common;
 
 namespace Nexo_Import_Towarow_XLS

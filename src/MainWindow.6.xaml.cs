@@ -15,7 +15,6 @@ using Nexo_Import_Towarow_XLS.Properties;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using InsERT;
-using InsERT.Moria.API;
 using InsERT.Moria.ModelDanych;
 using OfficeOpenXml;
 
@@ -23,22 +22,6 @@ namespace Nexo_Import_Towarow_XLS
 {
 	public partial class MainWindow : Window
 	{
-		private bool czyJestNowszaWersja = false;
-		private DataTable dTable;
-		private List<string> ComboboxLista;
-		private string[] schemat;		
-		private string nazwaWczytanegoPliku;
-		private string nip;
-		private bool userKliknalComboBoxDgv = false;
-		private static bool UI_Zaladowano = false;
-		private static System.Timers.Timer timerAutoOperacji;
-		private static int timerAutoOperacji_Sekund;
-		private static int ustawionoSekund;
-		private static int ileWyswietlonoRazyMsgBoxZTimera;
-		private static bool ZapisanoSchematLokalnie = false;
-		private static DataTable wczytanySchematDT = null;
-
-		public List<DGVRow> wiersze { get; set; }
 
 		/// <summary>
 		/// The selected fields are also copied into schemat here, one per column of dTable, so
@@ -143,7 +126,7 @@ namespace Nexo_Import_Towarow_XLS
 				else if ((rozpoznajCombo.SelectedValue.ToString() == "Dowolne" &&
 					(schemat[i] == "Symbol" || schemat[i] == "Nazwa" || schemat[i] == "JednostkaMiaryPodstawowa-KodKreskowy" || schemat[i] == "DodatkowaJednostkaMiary-KodKreskowy" ||
 					schemat[i] == "JednostkaMiaryPodstawowa-KodKreskowyDodatkowy" || schemat[i] == "Producent-SymbolUKontrahenta" || schemat[i] == "DostawcaPodstawowy-SymbolUKontrahenta" ||
-					 schemat[i] == "Opis" || schemat[i] == "Uwagi" || schemat[i] == "JednostkaMiaryPodstawowa-KodPLU" || schemat[i].StartsWith("Pole Własne ")))
+					 schemat[i] == "Opis" || schemat[i] == "Uwagi" || schemat[i] == "JednostkaMiaryPodstawowa-KodPLU" || schemat[i].StartsWith("Pole Własne "))))
 				{
 					wybranoKluczRozpoznawaniaNaSchemacie = true;
 				}

@@ -1,11 +1,7 @@
 using ApiNexoDodatki2;
 using GenericParsing;
-using InsERT.Mox.Core;
-using InsERT.Mox.EntityFrameworkSupport;
-using InsERT.Moria.API;
 using InsERT.Moria.Asortymenty;
 using InsERT.Moria.CennikiICeny;
-using InsERT.Moria.DaneDomyslne;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.PolaWlasne2;
 using InsERT.Moria.Sfera;
@@ -24,7 +20,6 @@ using System.Windows.Input;
 using TextReader = System.IO.TextReader;
 
 using System.Windows.Documents;
-using InsERT.Moria.Handel;
 using System.Threading;
 using System.Timers;
 

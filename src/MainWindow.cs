@@ -1,5 +1,4 @@
 using ApiNexoDodatki2;
-using ApiNexoDodatki2.DefaultValues;
 using GenericParsing;
 using Microsoft.Win32;
 using OfficeOpenXml;
