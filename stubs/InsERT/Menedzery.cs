@@ -95,7 +95,12 @@ namespace InsERT.Moria.Sfera
         /// <summary>The object whose symbol (or name) is the given text, ignoring case; null when there is none.</summary>
         public TObiekt Znajdz(string wartosc)
         {
-            return Znajdz(Wszystkie().FirstOrDefault(d => string.Equals(klucz(d), wartosc, StringComparison.OrdinalIgnoreCase)));
+            return Znajdz(ZnajdzDane(wartosc));
+        }
+
+        protected TDane ZnajdzDane(string wartosc)
+        {
+            return Wszystkie().FirstOrDefault(d => string.Equals(klucz(d), wartosc, StringComparison.OrdinalIgnoreCase));
         }
     }
 
@@ -122,7 +127,7 @@ namespace InsERT.Moria.Sfera
 
         public Asortyment WyszukajPoSymbolu(string symbol)
         {
-            return Wszystkie().FirstOrDefault(a => string.Equals(a.Symbol, symbol, StringComparison.OrdinalIgnoreCase));
+            return ZnajdzDane(symbol);
         }
     }
 
@@ -136,7 +141,7 @@ namespace InsERT.Moria.Sfera
 
         public JednostkaMiary WyszukajPoSymbolu(string symbol)
         {
-            return Wszystkie().FirstOrDefault(j => string.Equals(j.Symbol, symbol, StringComparison.OrdinalIgnoreCase));
+            return ZnajdzDane(symbol);
         }
     }
 
