@@ -116,6 +116,7 @@ namespace Nexo_Import_Towarow_XLS
             kreatorWindow.Title = "Import Excel - Towary NEXO PREMIUM";
             kreatorWindow.Height = 790;
             kreatorWindow.Width = 1550;
+            kreatorWindow.MinHeight = 580;
             kreatorWindow.Closing += kreatorWindow_Closing;
             kreatorWindow.ContentRendered += kreatorWindow_ContentRendered;
             kreatorWindow.SizeChanged += kreatorWindow_SizeChanged;
@@ -145,11 +146,15 @@ namespace Nexo_Import_Towarow_XLS
                 rozpoznajCombo.Items.Add(klucz);
             }
             var panelUstawien = new StackPanel();
+            panelUstawien.Children.Add(new Label { Content = "Rodzaj" });
             panelUstawien.Children.Add(rodzajeCombo);
+            panelUstawien.Children.Add(new Label { Content = "VAT" });
             panelUstawien.Children.Add(vatTextBox);
+            panelUstawien.Children.Add(new Label { Content = "JM" });
             panelUstawien.Children.Add(jmTextBox);
             panelUstawien.Children.Add(ustawWszystkimCheckBox);
             panelUstawien.Children.Add(skrocNazwyCheckBox);
+            panelUstawien.Children.Add(new Label { Content = "Rozpoznaj towar po :" });
             panelUstawien.Children.Add(rozpoznajCombo);
 
             usunCechyCheckBox = new CheckBox { Content = "Usuń cechy" };
@@ -178,7 +183,7 @@ namespace Nexo_Import_Towarow_XLS
             }
             expanderDodatkoweOpcje = new Expander();
             expanderDodatkoweOpcje.Header = "Dodatkowe opcje";
-            expanderDodatkoweOpcje.Content = panelDodatkowychOpcji;
+            expanderDodatkoweOpcje.Content = new ScrollViewer { Content = panelDodatkowychOpcji, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
             panelUstawien.Children.Add(expanderDodatkoweOpcje);
 
             pomyslnieLabel = new Label();
@@ -201,12 +206,15 @@ namespace Nexo_Import_Towarow_XLS
 
             var linkEmail = new Hyperlink();
             linkEmail.Inlines.Add("Napisz e-mail");
+            linkEmail.NavigateUri = new Uri("mailto:info@dostawca.example?subject=W sprawie programu Subiekt Nexo Import XLS - Towary");
             linkEmail.RequestNavigate += Email_RequestNavigate;
             var linkStrona = new Hyperlink();
             linkStrona.Inlines.Add("Strona dostawcy");
+            linkStrona.NavigateUri = new Uri("https://www.dostawca.example");
             linkStrona.RequestNavigate += Strona_RequestNavigate;
             var linkInformacje = new Hyperlink();
             linkInformacje.Inlines.Add("Informacje o programie");
+            linkInformacje.NavigateUri = new Uri("http://www.dostawca.example/realizacje/programy/subiekt_nexo_import_xls.html");
             linkInformacje.RequestNavigate += Hyperlink_RequestNavigate;
             labelWersja = new TextBlock();
             labelWersja.Text = "Dostawca Oprogramowania <NIP> wersja <WER> ";
@@ -215,6 +223,7 @@ namespace Nexo_Import_Towarow_XLS
             kupLabel.Visibility = Visibility.Collapsed;
             var linkKup = new Hyperlink();
             linkKup.Inlines.Add("Kup licencję");
+            linkKup.NavigateUri = linkInformacje.NavigateUri;
             linkKup.RequestNavigate += Hyperlink_RequestNavigate;
             labelWyslijSugestie = new Label();
             labelWyslijSugestie.Content = "Zgłoś uwagę...";
@@ -285,6 +294,7 @@ namespace Nexo_Import_Towarow_XLS
             comboBoxRodzajAutoOperacji.Items.Add("TYLKO AKTUALIZACJA");
             comboBoxRodzajAutoOperacji.Items.Add("AKTUALIZACJA I IMPORT");
             textBoxPowtarzajAutoCo = new TextBox();
+            textBoxPowtarzajAutoCo.MaxLength = 2;
             textBoxPowtarzajAutoCo.PreviewTextInput += NumberValidationTextBox;
             textBoxPowtarzajAutoCo.TextChanged += textBoxPowtarzajAutoCo_TextChanged;
             labelPozostaloMinut = new Label();
@@ -306,7 +316,10 @@ namespace Nexo_Import_Towarow_XLS
             panelPliku.Children.Add(updImpButton);
             panelPliku.Children.Add(checkBoxAutoOperacje);
             panelPliku.Children.Add(comboBoxRodzajAutoOperacji);
+            panelPliku.Children.Add(new Label { Content = "Powtarzaj co:" });
             panelPliku.Children.Add(textBoxPowtarzajAutoCo);
+            panelPliku.Children.Add(new Label { Content = "minut" });
+            panelPliku.Children.Add(new Label { Content = "Pozostało:" });
             panelPliku.Children.Add(labelPozostaloMinut);
 
             var poleComboFactory = new FrameworkElementFactory(typeof(ComboBox));
@@ -333,10 +346,11 @@ namespace Nexo_Import_Towarow_XLS
             panelGorny.Children.Add(panelPostepu);
             panelGorny.Children.Add(panelInformacji);
             panelGorny.Children.Add(panelPliku);
-            DockPanel.SetDock(panelGorny, Dock.Top);
+            var przewijanyPanelGorny = new ScrollViewer { Content = panelGorny, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
+            DockPanel.SetDock(przewijanyPanelGorny, Dock.Left);
 
             var panelGlowny = new DockPanel();
-            panelGlowny.Children.Add(panelGorny);
+            panelGlowny.Children.Add(przewijanyPanelGorny);
             panelGlowny.Children.Add(dataGridView1);
             Content = panelGlowny;
         }
