@@ -142,6 +142,9 @@ namespace Nexo_Import_Towarow_XLS
 				if (Settings.Default.UI_TypAdresWww == true)
 				{
 					radioAdresWww.IsChecked = true;
+					przegladajButton.Content = "Pobierz";
+					sciezkaTextBox.IsReadOnly = false;
+					this.labelPodRadioButtons.Content = "Wpisz adres www:";
 					sciezkaTextBox.Text = Settings.Default.UI_AdresWww;
 				}
 

@@ -311,7 +311,7 @@ namespace Nexo_Import_Towarow_XLS
 
                 // Brackets are stripped so the name can be wrapped in one pair of brackets in the
                 // query without closing it early.
-                string sheet = arkuszeCombo.Text.Replace("]", "");
+                string sheet = arkuszeCombo.SelectedItem.ToString().Replace("]", "");
                 OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter("select * from [" + sheet + "]", excelConn);
                 DataSet dataset = new DataSet();
                 // The result table is stored under the bracketed name, and the lookup below must

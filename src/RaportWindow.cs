@@ -31,7 +31,6 @@ namespace Nexo_Import_Towarow_XLS
             DodajKolumne(tabela, "Wiersz", "WierszExcela");
             DodajKolumne(tabela, "Symbol", "Symbol");
             DodajKolumne(tabela, "Nazwa", "Nazwa");
-            DodajKolumne(tabela, "Operacja", "RodzajOperacji");
             DodajKolumne(tabela, "Status", "Status");
             DodajKolumne(tabela, "Błędy", "Bledy");
             Content = tabela;
