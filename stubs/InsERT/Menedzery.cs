@@ -79,7 +79,7 @@ namespace InsERT.Moria.Sfera
 
         public virtual IQueryable<TDane> Wszystkie()
         {
-            return baza.Tabela<TDane>().ToList().AsQueryable();
+            return new Zapytanie<TDane>(baza.Tabela<TDane>());
         }
 
         public TObiekt Utworz()
@@ -112,12 +112,12 @@ namespace InsERT.Moria.Sfera
 
         public override IQueryable<Asortyment> Wszystkie()
         {
-            return baza.Tabela<Asortyment>().Where(a => a.Aktywny).ToList().AsQueryable();
+            return new Zapytanie<Asortyment>(baza.Tabela<Asortyment>().Where(a => a.Aktywny));
         }
 
         public IQueryable<Asortyment> Nieaktywne()
         {
-            return baza.Tabela<Asortyment>().Where(a => !a.Aktywny).ToList().AsQueryable();
+            return new Zapytanie<Asortyment>(baza.Tabela<Asortyment>().Where(a => !a.Aktywny));
         }
 
         public Asortyment Pierwszy(Expression<Func<Asortyment, bool>> warunek)

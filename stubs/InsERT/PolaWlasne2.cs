@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using InsERT.Moria.ModelDanych;
+using InsERT.Moria.Sfera;
 
 namespace InsERT.Moria.PolaWlasne2
 {
@@ -124,7 +125,7 @@ namespace InsERT.Moria.PolaWlasne2
 
         public IQueryable<TEncja> UtworzZapytanieLinqTypowane()
         {
-            return Pozycje.AsQueryable();
+            return new Zapytanie<TEncja>(Pozycje);
         }
     }
 
@@ -141,7 +142,7 @@ namespace InsERT.Moria.PolaWlasne2
 
         public IQueryable<TEncja> UtworzZapytanieLinqTypowane()
         {
-            return pozycje().AsQueryable();
+            return new Zapytanie<TEncja>(pozycje());
         }
     }
 }
