@@ -81,7 +81,7 @@ namespace Nexo_Import_Towarow_XLS
                             InsERT.Moria.ModelDanych.JednostkaMiaryAsortymentu jmPMPKK = asor.JednostkiMiary.PobierzPodstawowaJednostkaMiary();
                             if (jmPMPKK != null)
                             {
-                                KodKreskowy usunKod = jmPMPKK.KodyKreskowe.FirstOrDefault(x => x.Kod.ToLower() == jmPMPKK.PodstawowyKodKreskowy.Kod);
+                                KodKreskowy usunKod = jmPMPKK.PodstawowyKodKreskowy;
                                 if (usunKod != null)
                                     jmPMPKK.KodyKreskowe.Remove(usunKod);
                                 jmPMPKK.PodstawowyKodKreskowy = null;

@@ -1467,9 +1467,9 @@ namespace Nexo_Import_Towarow_XLS
                     }
                 case "Usuń Towar":
                     {
-                        // Deletion is honoured only in pure update mode. This only sets CzyUsunac,
-                        // and the deletion itself happens outside this method.
-                        if (WyszukiwaczUstawienia.RodzajOperacji == ERodzajOperacji.Aktualizacja)
+                        // Deletion is honoured only when the row's item is being updated. This only sets
+                        // CzyUsunac, and the deletion itself happens outside this method.
+                        if (WyszukiwaczUstawienia.RealizowanaOperacja == ERodzajDokonywanejOperacji.Aktualizacja)
                         {
                             if (wartosc.Equals("1") || wartosc.ToUpper().Equals("TAK") || wartosc.ToUpper().Equals("TRUE"))
                             {

@@ -228,9 +228,9 @@ namespace Nexo_Import_Towarow_XLS
                     {
                         if (!string.IsNullOrEmpty(wartosc))
                         {
-                            // Removal is honoured only when updating existing products. In any
-                            // other mode the cell is reported and ignored.
-                            if (WyszukiwaczUstawienia.RodzajOperacji == ERodzajOperacji.Aktualizacja)
+                            // Removal is honoured only when the row's product is being updated. When
+                            // it is being added the cell is reported and ignored.
+                            if (WyszukiwaczUstawienia.RealizowanaOperacja == ERodzajDokonywanejOperacji.Aktualizacja)
                             {
                                 // 1/TAK/TRUE clears the flag, and 0/NIE/FALSE leaves it as it is.
                                 // The error text for other values ends with "; " instead of a

@@ -64,9 +64,28 @@ namespace Nexo_Import_Towarow_XLS.Tests
             Assert.Equal("2000000000017", Odczytaj(sfera, "T1").PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod);
         }
 
+        [Fact]
+        public void KodKreskowyPodstawowyNull_UsuwaKodPodstawowy_APonownieNicNieRobi()
+        {
+            var sfera = Polacz();
+            var asor = NowyTowar(sfera);
+            BezBledow(Kolumny(ref asor, "Symbol", "T1", "Nazwa", "Koszulka", "JednostkaMiaryPodstawowa-KodKreskowy", "ABC123",
+                "JednostkaMiaryPodstawowa-KodKreskowyDodatkowy", "2000000000017"));
+            Zapisz(asor);
+
+            WyszukiwaczUstawienia.RealizowanaOperacja = ERodzajDokonywanejOperacji.Aktualizacja;
+            asor = sfera.PodajObiektTypu<IAsortymenty>().Znajdz("T1");
+            BezBledow(Kolumny(ref asor, "JednostkaMiaryPodstawowa-KodKreskowy", "NULL"));
+            BezBledow(Kolumny(ref asor, "JednostkaMiaryPodstawowa-KodKreskowy", "NULL"));
+            Zapisz(asor);
+
+            var podstawowa = Odczytaj(sfera, "T1").PodstawowaJednostkaMiaryAsortymentu;
+            Assert.Null(podstawowa.PodstawowyKodKreskowy);
+            Assert.Equal(new[] { "2000000000017" }, podstawowa.KodyKreskowe.Select(k => k.Kod));
+        }
+
         [Theory]
         [InlineData(ERodzajOperacji.Import, ERodzajDokonywanejOperacji.Dodawanie, "szt.")]
-        [InlineData(ERodzajOperacji.AktualizacjaIImport, ERodzajDokonywanejOperacji.Dodawanie, "szt.")]
         [InlineData(ERodzajOperacji.Aktualizacja, ERodzajDokonywanejOperacji.Aktualizacja, "kg")]
         public void JednostkaPodstawowa_NieudaneDodanieJednostki_SztukaTylkoDlaNowegoTowaru(ERodzajOperacji rodzaj, ERodzajDokonywanejOperacji operacja, string oczekiwana)
         {

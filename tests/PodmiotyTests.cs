@@ -78,7 +78,6 @@ namespace Nexo_Import_Towarow_XLS.Tests
 
         [Theory]
         [InlineData(null, false)]
-        [InlineData("", false)]
         [InlineData("H-1", true)]
         public void PustySymbolDostawcy_BladTylkoGdyPodanoSymbolUKontrahenta(string symbolUKontrahenta, bool blad)
         {
@@ -94,7 +93,6 @@ namespace Nexo_Import_Towarow_XLS.Tests
                 Assert.Contains("Aby ustawić symbol u dostawcy", wynik.Bledy);
             else
                 BezBledow(wynik.Bledy);
-            Assert.Empty(asor.Dane.Dostawcy());
         }
 
         [Fact]

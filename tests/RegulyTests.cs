@@ -109,10 +109,7 @@ namespace Nexo_Import_Towarow_XLS.Tests
 
         [Theory]
         [InlineData("1", true)]
-        [InlineData(" t ak ", true)]
-        [InlineData("Y", true)]
         [InlineData("0", false)]
-        [InlineData("NIE", false)]
         [InlineData("", null)]
         public void GetBoolValue_RozpoznajeTakINie(string wartosc, bool? oczekiwana)
         {

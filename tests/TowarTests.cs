@@ -83,7 +83,7 @@ namespace Nexo_Import_Towarow_XLS.Tests
         }
 
         [Fact]
-        public void Flagi_NadanaZKomentarzem_AUsunietaPrzyAktualizacji()
+        public void Flagi_NadanaZKomentarzem_AUsunietaPrzyAktualizacjiIImporcie()
         {
             var sfera = Polacz();
             sfera.Baza.Dodaj(new FlagaWlasna { Nazwa = "Promocja" });
@@ -96,12 +96,24 @@ namespace Nexo_Import_Towarow_XLS.Tests
             Assert.Equal("Promocja", Odczytaj(sfera, "T1").FlagaWlasna.Nazwa);
             Assert.Equal("do końca maja", Odczytaj(sfera, "T1").FlagHeader.Description);
 
-            WyszukiwaczUstawienia.RodzajOperacji = ERodzajOperacji.Aktualizacja;
+            WyszukiwaczUstawienia.RodzajOperacji = ERodzajOperacji.AktualizacjaIImport;
             WyszukiwaczUstawienia.RealizowanaOperacja = ERodzajDokonywanejOperacji.Aktualizacja;
             asor = sfera.PodajObiektTypu<IAsortymenty>().Znajdz("T1");
             BezBledow(Kolumny(ref asor, "Flaga-Usuń", "tak"));
             Zapisz(asor);
             Assert.Null(Odczytaj(sfera, "T1").FlagaWlasna);
+        }
+
+        [Fact]
+        public void UsunTowar_WAktualizacjiIImporcie_TylkoDlaAktualizowanegoTowaru()
+        {
+            var sfera = Polacz();
+            WyszukiwaczUstawienia.RodzajOperacji = ERodzajOperacji.AktualizacjaIImport;
+            var asor = NowyTowar(sfera);
+            Assert.Contains("pomijana przy imporcie", Wyszukiwacz.ZnajdzCeche("Usuń Towar", "1", ref asor).Bledy);
+
+            WyszukiwaczUstawienia.RealizowanaOperacja = ERodzajDokonywanejOperacji.Aktualizacja;
+            Assert.True(Wyszukiwacz.ZnajdzCeche("Usuń Towar", "1", ref asor).CzyUsunac);
         }
 
         [Fact]
