@@ -78,10 +78,12 @@ namespace InsERT.Moria.Sfera
                 || node.NodeType == ExpressionType.GreaterThan || node.NodeType == ExpressionType.GreaterThanOrEqual;
             if (!porownanie || JestStalaNull(wynik.Left) || JestStalaNull(wynik.Right))
                 return wynik;
-            Expression warunek = Expression.Constant(true);
-            foreach (var strona in new[] { wynik.Left, wynik.Right }.Where(MozeBycNull))
-                warunek = Expression.AndAlso(warunek, Expression.NotEqual(strona, Expression.Constant(null, strona.Type)));
-            return Expression.AndAlso(warunek, wynik);
+            var lewa = Expression.Variable(wynik.Left.Type);
+            var prawa = Expression.Variable(wynik.Right.Type);
+            Expression warunek = wynik.Update(lewa, wynik.Conversion, prawa);
+            foreach (var strona in new[] { prawa, lewa }.Where(MozeBycNull))
+                warunek = Expression.AndAlso(Expression.NotEqual(strona, Expression.Constant(null, strona.Type)), warunek);
+            return Expression.Block(new[] { lewa, prawa }, Expression.Assign(lewa, wynik.Left), Expression.Assign(prawa, wynik.Right), warunek);
         }
 
         private static Expression ZObiektu(Expression obiekt, Func<Expression, Expression> czlon)
