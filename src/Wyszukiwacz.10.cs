@@ -581,7 +581,7 @@ namespace Nexo_Import_Towarow_XLS
                         }
                         // Only downloaded temporary files are deleted. A local source file is
                         // never removed. If an exception is thrown before this point, the
-                        // temporary file stays on disk.
+                        // handler below deletes the temporary file.
                         if (toDelete)
                         {
                             File.Delete(pathDoZalacznika);
@@ -602,6 +602,10 @@ namespace Nexo_Import_Towarow_XLS
                 if (ex.InnerException != null && ex.InnerException.Message != "")
                     message += "\n" + ex.InnerException.Message;
                 wynik.Bledy += ("Błąd dodawania załącznika: " + message + "\n");
+                if (toDelete)
+                {
+                    File.Delete(pathDoZalacznika);
+                }
             }
 
             return wynik;

@@ -109,9 +109,14 @@ namespace Nexo_Import_Towarow_XLS
                 {
                     ICechaAsortymentu cechaa = cechaAsortymentuManager.Utworz();
                     cechaa.Dane.Nazwa = cechaS;
-                    // The result of Zapisz is not checked. A failed save still hands cechaa.Dane
-                    // on and only disposes the object.
-                    cechaa.Zapisz();
+                    // A failed save is reported like a failed property save, and nothing is
+                    // handed on.
+                    if (!cechaa.Zapisz())
+                    {
+                        cechaa.WypiszBledy();
+                        cechaa.Dispose();
+                        throw new Exception(Rozszerzenia.getBledy());
+                    }
                     ch = cechaa.Dane;
                     cechaa.Dispose();
                 }
@@ -337,11 +342,13 @@ namespace Nexo_Import_Towarow_XLS
                 }
                 catch (Exception e)
                 {
+                    cechaa.Dispose();
                     throw new Exception("Błąd podczas dodawania cechy do właściwości " + cechaS + ": " + e.Message);
                 }
                 if (!cechaa.Zapisz())
                 {
                     cechaa.WypiszBledy();
+                    cechaa.Dispose();
                     throw new Exception("Błąd podczas zapisywania właściwości modelu " + wlasciwosc.Nazwa + ": " + Rozszerzenia.getBledy());
                 }
             } // if not contains

@@ -156,7 +156,7 @@ namespace Nexo_Import_Towarow_XLS
 										}
 									}
 								}
-								else if (pole.RodzajSlownika == RodzajSlownikowegoZrodlaDanych.SlownikSqlSkalarny)
+								else if (pole.RodzajSlownika == RodzajSlownikowegoZrodlaDanych.SlownikSqlSkalarny && definicjaSlownika.TypKlucza != typeof(Guid))
 								{
 									if (wartosc == null)
 									{
@@ -174,12 +174,17 @@ namespace Nexo_Import_Towarow_XLS
 											throw new Exception($"Nie znaleziono w słowniku pola własnego wartości \"{wartosc}\". Dodaj najpierw wartość do słownika własnego.");
 										}
 									}
+									else
+									{
+										throw new NotSupportedException(definicjaSlownika.TypKlucza.FullName);
+									}
 								}
 								else
 								{
 									// This Guid-keyed check runs before the system-dictionary
-									// check. Any dictionary that is neither an own dictionary nor
-									// a scalar SQL one, and whose key is a Guid, is handled here.
+									// check. Any dictionary that is not an own dictionary and
+									// whose key is a Guid, a scalar SQL one included, is handled
+									// here.
 									if (definicjaSlownika.TypKlucza == typeof(Guid))
 									{
 										if (wartosc == null)

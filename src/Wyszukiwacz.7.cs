@@ -55,10 +55,10 @@ namespace Nexo_Import_Towarow_XLS
                                     if (wartosc.ToLower().EndsWith(".bmp"))
                                         temporaryFileName += ".bmp";
                                     wc.DownloadFile(wartosc, temporaryFileName);
-                                    asor.PobierzGalerieZdjec().DodajZdjecie(temporaryFileName);
                                     // The temp path is kept in ZdjeciaLocalPath so the file stays
-                                    // until that list is handled.
+                                    // until that list is handled, even if the gallery refuses it.
                                     ZdjeciaLocalPath.Add(temporaryFileName);
+                                    asor.PobierzGalerieZdjec().DodajZdjecie(temporaryFileName);
                                 }
                             }
                             catch (Exception ex)
@@ -100,8 +100,8 @@ namespace Nexo_Import_Towarow_XLS
                     {
                         #region ZdjecieGlowne
 
-                        // Unlike the "Zdjęcie" case, this check is case-sensitive.
-                        if (!string.IsNullOrEmpty(wartosc) && (wartosc.Contains("http://") || wartosc.Contains("https://")))
+                        // As in the "Zdjęcie" case, this check ignores letter case.
+                        if (!string.IsNullOrEmpty(wartosc) && (wartosc.ToLower().Contains("http://") || wartosc.ToLower().Contains("https://")))
                         {
                             try
                             {
@@ -124,6 +124,9 @@ namespace Nexo_Import_Towarow_XLS
                                         temporaryFileName += ".jpg";
 
                                     wc.DownloadFile(wartosc, temporaryFileName);
+                                    // Recorded at once, so the file is cleaned up even if the
+                                    // gallery calls below fail.
+                                    ZdjeciaLocalPath.Add(temporaryFileName);
 
                                     var zdjecie = asor.PobierzGalerieZdjec();
                                     zdjecie.DodajZdjecie(temporaryFileName);
@@ -134,11 +137,6 @@ namespace Nexo_Import_Towarow_XLS
                                     IZdjecie item = zdjecie.PobierzZdjecia().LastOrDefault();
                                     if (item != null)
                                         zdjecie.UstawJakoPodstawowe(item);
-
-                                    // This is reached only after the download and the gallery
-                                    // calls succeed. If they fail, the temp file, if it was
-                                    // created, is not recorded.
-                                    ZdjeciaLocalPath.Add(temporaryFileName);
                                 }
                             }
                             catch (Exception ex)

@@ -67,7 +67,7 @@ namespace Nexo_Import_Towarow_XLS
                             {
                                 // An existing record keeps its symbol when NieAktualizujSymbolu is
                                 // set. The row gets a note instead of an error.
-                                if (asor.Dane.Id > 1 && WyszukiwaczUstawienia.NieAktualizujSymbolu)
+                                if (asor.Dane.Id > 0 && WyszukiwaczUstawienia.NieAktualizujSymbolu)
                                 {
                                     wynikOp.Bledy += "Towar istniał w bazie - nie zmieniono symbolu zgodnie z ustawieniem\n";
                                     break;
@@ -126,7 +126,7 @@ namespace Nexo_Import_Towarow_XLS
 
                                 // An existing record keeps its name when NieAktualizujNazwy is
                                 // set. Only a note is added.
-                                if (asor.Dane.Id > 1 && WyszukiwaczUstawienia.NieAktualizujNazwy)
+                                if (asor.Dane.Id > 0 && WyszukiwaczUstawienia.NieAktualizujNazwy)
                                 {
                                     wynikOp.Bledy += "Towar istniał w bazie - nie zmieniono nazwy zgodnie z ustawieniem\n";
                                     break;
@@ -796,6 +796,7 @@ namespace Nexo_Import_Towarow_XLS
                                 dzialsp.WypiszBledy();
                                 wynikOp.Bledy += "Błąd przy tworzeniu Działu Sprzedaży (" + wartosc + ") - " + Rozszerzenia.getBledy();
                                 Rozszerzenia.bledy = null;
+                                dzialsp.Dispose();
                                 break;
                             }
 
@@ -943,6 +944,7 @@ namespace Nexo_Import_Towarow_XLS
                                 grupa.WypiszBledy();
                                 wynikOp.Bledy += "Błąd przy tworzeniu Grupy (" + wartosc + ") - " + Rozszerzenia.getBledy();
                                 Rozszerzenia.bledy = null;
+                                grupa.Dispose();
                                 break;
                             }
 
@@ -978,6 +980,8 @@ namespace Nexo_Import_Towarow_XLS
                                     cecha.WypiszBledy();
                                     wynikOp.Bledy += "Błąd przy tworzeniu Cechy (" + wartosc + ") - " + Rozszerzenia.getBledy();
                                     Rozszerzenia.bledy = null;
+                                    cecha.Dispose();
+                                    cecha = null;
                                 }
                             }
 

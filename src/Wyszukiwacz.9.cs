@@ -129,8 +129,8 @@ namespace Nexo_Import_Towarow_XLS
                     //Import zwykłego zdjęcia
                     if (komorkaSchematu.Equals("Model-Zdjęcie") && !String.IsNullOrEmpty(celSchematu))
                     {
-                        // Links are recognised by a scheme anywhere in the text, ignoring case.
-                        // The main-picture branch below checks the scheme case-sensitively.
+                        // Links are recognised by a scheme anywhere in the text, ignoring case,
+                        // as in the main-picture branch below.
                         if (celSchematu.ToLower().Contains("http://") || celSchematu.ToLower().Contains("https://"))
                         {
                             //Import zdjęcia z adresu internetowego
@@ -152,10 +152,10 @@ namespace Nexo_Import_Towarow_XLS
 
                                     client.DownloadFile(celSchematu, path);
 
-                                    model.PobierzGalerieZdjec().DodajZdjecie(path);
-
                                     //Usuwanie zdjęcia co następuje przy zamknięciu importera, aby nie mogło być otwarte/używane/zablokowane!
                                     ZdjeciaLocalPath.Add(path);
+
+                                    model.PobierzGalerieZdjec().DodajZdjecie(path);
                                 }
                             }
                             catch (Exception ex) { result.Bledy += "Błąd pobierania Zdjęcia: " + ex.Message; }
@@ -186,7 +186,7 @@ namespace Nexo_Import_Towarow_XLS
                     //Import zdjęcia głównego + dodanie do galerii zdjęć
                     if (komorkaSchematu.Equals("Model-ZdjęcieGłówne") && !String.IsNullOrEmpty(celSchematu))
                     {
-                        if (celSchematu.Contains("http://") || celSchematu.Contains("https://"))
+                        if (celSchematu.ToLower().Contains("http://") || celSchematu.ToLower().Contains("https://"))
                         {
                             //Import zdjęcia z adresu internetowego
                             try
@@ -203,6 +203,8 @@ namespace Nexo_Import_Towarow_XLS
                                     else { path += ".jpg"; }
 
                                     client.DownloadFile(celSchematu, path);
+                                    //Usuwanie zdjęcia co następuje zwykle przy zamknięciu importera, aby nie mogło być otwarte/używane/zablokowane!
+                                    ZdjeciaLocalPath.Add(path);
 
                                     IGaleriaZdjecObiektu galeria = model.PobierzGalerieZdjec();
 
@@ -215,9 +217,6 @@ namespace Nexo_Import_Towarow_XLS
                                     {
                                         galeria.UstawJakoPodstawowe(zdj);
                                     }
-
-                                    ZdjeciaLocalPath.Add(path);
-                                    //Usuwanie zdjęcia co następuje zwykle przy zamknięciu importera, aby nie mogło być otwarte/używane/zablokowane!
                                 }
                             }
                             catch (Exception ex) { result.Bledy += "Błąd dodawania Zdjęcia Głównego: " + ex.Message; }
@@ -513,7 +512,7 @@ namespace Nexo_Import_Towarow_XLS
                     //Zwolnienie pamięci ASORTYMENTU
                     asortyment.Dispose();
                 }
-                catch (Exception ex) { result.Bledy += "Nie udało się dodać Wariantu do modelu:" + ex.Message; }
+                catch (Exception ex) { result.Status = EStatusOperacji.Blad; result.Bledy += "Nie udało się dodać Wariantu do modelu:" + ex.Message; }
             }
             #endregion
 

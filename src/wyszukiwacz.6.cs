@@ -23,8 +23,9 @@ namespace Nexo_Import_Towarow_XLS
             string Dostawca_NazwaUKontrahenta = null;
             string Dostawca_Ocena = null;
             string Dostawca_Uwagi = null;
-            // The -1 values mean the cell was not read. Later steps only apply numbers greater
-            // than -1, so an empty or absent cell leaves the existing value in nexo as it is.
+            // The -1 values mean the cell was not read or held no number. Later steps only apply
+            // numbers greater than -1, so an empty, absent or wrong cell leaves the existing value
+            // in nexo as it is.
             int Dostawca_TerminRealizacji = -1;
             decimal Dostawca_CenaDeklarowanaNetto = -1;
             decimal Dostawca_CenaDeklarowanaBrutto = -1;
@@ -64,6 +65,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!String.IsNullOrEmpty(tmp) && !Int32.TryParse(tmp, out Dostawca_TerminRealizacji))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Dostawca-TerminRealizacji, wymagana wartość liczbowa całkowita." + "\n";
+                            Dostawca_TerminRealizacji = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Dostawca-CenaDeklarowanaNetto"))
@@ -74,6 +76,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Dostawca_CenaDeklarowanaNetto))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Dostawca-CenaDeklarowanaNetto, wymagana wartość liczbowa." + "\n";
+                            Dostawca_CenaDeklarowanaNetto = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Dostawca-CenaDeklarowanaBrutto"))
@@ -82,6 +85,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Dostawca_CenaDeklarowanaBrutto))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Dostawca-CenaDeklarowanaBrutto, wymagana wartość liczbowa." + "\n";
+                            Dostawca_CenaDeklarowanaBrutto = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Dostawca-CenaDeklarowanaWaluta"))
@@ -93,7 +97,7 @@ namespace Nexo_Import_Towarow_XLS
                         // The code is upper-cased and its spaces are removed, so " kc " and "K C"
                         // are both accepted as KC.
                         Dostawca_RodzajRabatu = dTableRow.ItemArray[i].ToString().ToUpper().Replace(" ", "");
-                        if (Dostawca_RodzajRabatu != "KC" && Dostawca_RodzajRabatu != "PC" && Dostawca_RodzajRabatu != "KW" && Dostawca_RodzajRabatu != "PW")
+                        if (Dostawca_RodzajRabatu != "" && Dostawca_RodzajRabatu != "KC" && Dostawca_RodzajRabatu != "PC" && Dostawca_RodzajRabatu != "KW" && Dostawca_RodzajRabatu != "PW")
                         {
                             wynikOperacji.Bledy += "Błąd przy polu Dostawca-RodzajRabatu, należ podać jedną z wartości: KC/PC/KW/PW." + "\n";
                         }
@@ -104,6 +108,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Dostawca_Rabat))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Dostawca-Rabat, wymagana wartość liczbowa." + "\n";
+                            Dostawca_Rabat = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Dostawca-Ocena"))
@@ -316,6 +321,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!String.IsNullOrEmpty(tmp) && !Int32.TryParse(tmp, out Odbiorca_TerminRealizacji))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Odbiorca-TerminRealizacji, wymagana wartość liczbowa całkowita." + "\n";
+                            Odbiorca_TerminRealizacji = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Odbiorca-CenaDeklarowanaNetto"))
@@ -324,6 +330,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Odbiorca_CenaDeklarowanaNetto))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Odbiorca-CenaDeklarowanaNetto, wymagana wartość liczbowa." + "\n";
+                            Odbiorca_CenaDeklarowanaNetto = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Odbiorca-CenaDeklarowanaBrutto"))
@@ -333,6 +340,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Odbiorca_CenaDeklarowanaBrutto))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Odbiorca-CenaDeklarowanaBrutto, wymagana wartość liczbowa." + "\n";
+                            Odbiorca_CenaDeklarowanaBrutto = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Odbiorca-CenaDeklarowanaWaluta"))
@@ -342,7 +350,7 @@ namespace Nexo_Import_Towarow_XLS
                     else if (wybranePoleString.Equals("Odbiorca-RodzajRabatu"))
                     {
                         Odbiorca_RodzajRabatu = dTableRow.ItemArray[i].ToString().ToUpper().Replace(" ", "");
-                        if (Odbiorca_RodzajRabatu != "KC" && Odbiorca_RodzajRabatu != "PC" && Odbiorca_RodzajRabatu != "KW" && Odbiorca_RodzajRabatu != "PW")
+                        if (Odbiorca_RodzajRabatu != "" && Odbiorca_RodzajRabatu != "KC" && Odbiorca_RodzajRabatu != "PC" && Odbiorca_RodzajRabatu != "KW" && Odbiorca_RodzajRabatu != "PW")
                         {
                             wynikOperacji.Bledy += "Błąd przy polu Odbiorca-RodzajRabatu, należ podać jedną z wartości: KC/PC/KW/PW." + "\n";
                         }
@@ -354,6 +362,7 @@ namespace Nexo_Import_Towarow_XLS
                         if (!string.IsNullOrEmpty(tmp) && !decimal.TryParse(tmp, out Odbiorca_Rabat))
                         {
                             wynikOperacji.Bledy += "Błąd przy odczycie Odbiorca-Rabat, wymagana wartość liczbowa." + "\n";
+                            Odbiorca_Rabat = -1;
                         }
                     }
                     else if (wybranePoleString.Equals("Odbiorca-Ocena"))
@@ -371,10 +380,9 @@ namespace Nexo_Import_Towarow_XLS
                     Podmiot odbiorca = podmiotyManager.Dane.Wszystkie().Where(p => p.Sygnatura.PelnaSygnatura.ToLower() == Odbiorca_SymbolPodmiotu.ToLower() || p.NIP == nipBezKresek).FirstOrDefault();
                     if (odbiorca != null)
                     {
-                        // The entry is looked up among all entity entries, not only customers. An
-                        // entity already linked in another role therefore has that entry reused,
-                        // and Odbiorcy.Dodaj runs only when no entry exists at all.
-                        DaneAsortymentuDlaPodmiotu asortymentDlaPodmiotu = asor.Dane.DaneAsortymentuDlaPodmiotow.Where(d => d.Podmiot.Id == odbiorca.Id).FirstOrDefault();
+                        // Only the entity's customer entry (Rola 4) is reused. An entity already
+                        // linked in another role gets a customer entry of its own.
+                        DaneAsortymentuDlaPodmiotu asortymentDlaPodmiotu = asor.Dane.DaneAsortymentuDlaPodmiotow.Where(d => d.Podmiot.Id == odbiorca.Id && d.Rola == 4).FirstOrDefault();
                         if (asortymentDlaPodmiotu == null)
                         {
                             asortymentDlaPodmiotu = asor.Odbiorcy.Dodaj(odbiorca);
@@ -459,15 +467,19 @@ namespace Nexo_Import_Towarow_XLS
                             }
                         }
 
-                        // For customers the rate is stored exactly as entered, with no division by
-                        // 100. The kind defaults to 2 only after the rate has been stored.
+                        // As for suppliers, the kind defaults to 2 and a percentage rate above 1 is
+                        // read as whole percents, so 15 is stored as 0.15.
                         if (Odbiorca_Rabat > -1)
                         {
-                            asortymentDlaPodmiotu.RabatDeklarowany = Odbiorca_Rabat;
                             if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == null)
                             {
                                 asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 2;
                             }
+                            if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 2 || asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 4)
+                            {
+                                if (Odbiorca_Rabat > 1) Odbiorca_Rabat = Odbiorca_Rabat / 100;
+                            }
+                            asortymentDlaPodmiotu.RabatDeklarowany = Odbiorca_Rabat;
                         }
 
                         if (!String.IsNullOrWhiteSpace(Odbiorca_Ocena))
@@ -580,11 +592,9 @@ namespace Nexo_Import_Towarow_XLS
                                     {
 
 
-                                        // This match against existing components is
-                                        // case-sensitive. A symbol that differs only in case from
-                                        // an existing component adds a new component instead of
-                                        // updating it.
-                                        var istniejacySkladnikKompletu = asor.Dane.SkladnikiKompletu.Where(x => x.Skladnik.Symbol == symbol).FirstOrDefault();
+                                        // An existing component is matched case-insensitively too,
+                                        // so it is updated instead of added again.
+                                        var istniejacySkladnikKompletu = asor.Dane.SkladnikiKompletu.Where(x => x.Skladnik.Symbol.ToLower() == symbol.ToLower()).FirstOrDefault();
                                         if (istniejacySkladnikKompletu == null)
                                         {
                                             istniejacySkladnikKompletu = new SkladnikKompletu();
@@ -647,9 +657,9 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             try
                             {
-                                // Removal matches the symbol case-sensitively. A symbol that is
+                                // Removal matches the symbol case-insensitively. A symbol that is
                                 // not a component is ignored without a message.
-                                var skladnik = asor.Dane.SkladnikiKompletu.Where(x => x.Skladnik.Symbol == wartosc).FirstOrDefault();
+                                var skladnik = asor.Dane.SkladnikiKompletu.Where(x => x.Skladnik.Symbol.ToLower() == wartosc.ToLower()).FirstOrDefault();
                                 if (skladnik != null)
                                 {
                                     asor.Dane.SkladnikiKompletu.Remove(skladnik);

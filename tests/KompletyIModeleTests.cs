@@ -16,13 +16,13 @@ namespace Nexo_Import_Towarow_XLS.Tests
             var asor = NowyTowar(sfera, komplet: true);
 
             var bledy = Kolumny(ref asor, "Symbol", "K1", "Nazwa", "Zestaw", "Składnik-Dodaj", "S1:2.5:szt.:9.99",
-                "Składnik-Dodaj", "S2", "Składnik-Usuń", "S2");
+                "Składnik-Dodaj", "S2", "Składnik-Usuń", "s2", "Składnik-Dodaj", "s1:3");
             Zapisz(asor);
 
             BezBledow(bledy);
             var skladnik = Odczytaj(sfera, "K1").SkladnikiKompletu.Single();
             Assert.Equal("S1", skladnik.Skladnik.Symbol);
-            Assert.Equal(2.5m, skladnik.Ilosc);
+            Assert.Equal(3m, skladnik.Ilosc);
             Assert.Equal(9.99m, skladnik.Cena);
             Assert.Equal("szt.", skladnik.JednostkaMiaryAsortymentu.JednostkaMiary.Symbol);
         }

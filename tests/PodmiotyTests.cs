@@ -23,14 +23,13 @@ namespace Nexo_Import_Towarow_XLS.Tests
             var producent = Podmiot(sfera, "PROD");
             var podstawowy = Podmiot(sfera, "DOST", "1111111111");
             var hurtownia = Podmiot(sfera, "HURT");
-            var odbiorca = Podmiot(sfera, "ODB");
             sfera.Baza.Dodaj(new JakoscDostawy { Nazwa = "Dobra" });
             var asor = NowyTowar(sfera);
             var w = Wiersz("Symbol", "T1", "Nazwa", "Koszulka", "Producent-SymbolPodmiotu", "prod", "Producent-SymbolUKontrahenta", "P-01",
                 "DostawcaPodstawowy-SymbolPodmiotu", "111-111-11-11", "DostawcaPodstawowy-SymbolUKontrahenta", "D-01",
                 "DostawcaPodstawowy-CenaDeklarowanaNetto", "9.99", "Dostawca-SymbolPodmiotu", "HURT", "Dostawca-SymbolUKontrahenta", "H-1",
                 "Dostawca-CenaDeklarowanaNetto", "12.50 zł", "Dostawca-Rabat", "15", "Dostawca-Ocena", "dobra",
-                "Odbiorca-SymbolPodmiotu", "ODB", "Odbiorca-NazwaUKontrahenta", "Koszulka w sklepie");
+                "Odbiorca-SymbolPodmiotu", "HURT", "Odbiorca-NazwaUKontrahenta", "Koszulka w sklepie", "Odbiorca-Rabat", "15");
 
             var bledy = Kolumny(ref asor, w);
             var dostawcy = Wyszukiwacz.Dodaj_DodajDostawce(ref asor, w.Dane, w.Schemat);
@@ -46,15 +45,43 @@ namespace Nexo_Import_Towarow_XLS.Tests
             Assert.Equal(9.99m, t.PodstawowyDostawca.CenaDeklarowana);
             var hurt = t.Dostawcy().Single(d => d.Podmiot == hurtownia);
             Assert.Equal("H-1", hurt.Symbol);
+            Assert.Null(hurt.Nazwa);
             Assert.Equal(12.50m, hurt.CenaDeklarowana);
             Assert.False(hurt.CenaBrutto);
             Assert.Equal(0.15m, hurt.RabatDeklarowany);
             Assert.Equal((byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust, hurt.RodzajDeklarowanegoRabatu);
             Assert.Equal("Dobra", hurt.JakoscDostawy.Nazwa);
             var odb = t.DaneAsortymentuDlaPodmiotow.Single(d => d.Rola == 4);
-            Assert.Same(odbiorca, odb.Podmiot);
+            Assert.Same(hurtownia, odb.Podmiot);
             Assert.Equal("Koszulka w sklepie", odb.Nazwa);
+            Assert.Equal(0.15m, odb.RabatDeklarowany);
         }
+
+        [Theory]
+        [InlineData("Dostawca")]
+        [InlineData("Odbiorca")]
+        public void NieliczbowaCenaTerminIRabat_ZglaszajaBladIZostawiajaWartosci(string rola)
+        {
+            var sfera = Polacz();
+            var hurtownia = Podmiot(sfera, "HURT");
+            var asor = NowyTowar(sfera);
+            var dodaj = rola == "Dostawca" ? (Dodawanie)Wyszukiwacz.Dodaj_DodajDostawce : Wyszukiwacz.Dodaj_DodajOdbiorce;
+            var w = Wiersz(rola + "-SymbolPodmiotu", "HURT", rola + "-CenaDeklarowanaNetto", "10", rola + "-TerminRealizacji", "3", rola + "-Rabat", "0,2");
+            BezBledow(dodaj(ref asor, w.Dane, w.Schemat).Bledy);
+
+            w = Wiersz(rola + "-SymbolPodmiotu", "HURT", rola + "-CenaDeklarowanaNetto", "dziesięć", rola + "-TerminRealizacji", "3 dni", rola + "-Rabat", "x");
+            var bledy = dodaj(ref asor, w.Dane, w.Schemat).Bledy;
+
+            Assert.Contains("Błąd przy odczycie " + rola + "-CenaDeklarowanaNetto", bledy);
+            Assert.Contains("Błąd przy odczycie " + rola + "-TerminRealizacji", bledy);
+            Assert.Contains("Błąd przy odczycie " + rola + "-Rabat", bledy);
+            var wpis = asor.Dane.DaneAsortymentuDlaPodmiotow.Single(d => d.Podmiot == hurtownia);
+            Assert.Equal(10m, wpis.CenaDeklarowana);
+            Assert.Equal(3, wpis.SredniCzasDostawy);
+            Assert.Equal(0.2m, wpis.RabatDeklarowany);
+        }
+
+        delegate WynikOperacji Dodawanie(ref IAsortyment asor, System.Data.DataRow dTableRow, System.Collections.Generic.List<DGVRow> schemat);
 
         [Fact]
         public void NieznanyPodmiot_ZglaszaBladINicNieDodaje()

@@ -1,3 +1,4 @@
+using System;
 using InsERT.Moria.Magazyny;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.PolaWlasne2;
@@ -9,6 +10,8 @@ namespace Nexo_Import_Towarow_XLS.Tests
 {
     public class PolaWlasneTests
     {
+        static readonly Guid Dostawa = Guid.NewGuid();
+
         static Uchwyt PolaczZPolamiAdv()
         {
             var sfera = Polacz();
@@ -19,6 +22,12 @@ namespace Nexo_Import_Towarow_XLS.Tests
                 Nazwa = "Sezon",
                 RodzajSlownika = RodzajSlownikowegoZrodlaDanych.SlownikWlasny,
                 Slownik = new ZrodloSlownika<int, PozycjaSlownikaWlasnego> { Pozycje = { new PozycjaSlownikaWlasnego { Id = 7, Wartosc = "Lato" } } }
+            });
+            sfera.Baza.Dodaj(new ZaawansowanePoleWlasne
+            {
+                Nazwa = "Sposób dostawy",
+                RodzajSlownika = RodzajSlownikowegoZrodlaDanych.SlownikSqlSkalarny,
+                Slownik = new ZrodloSlownika<Guid, ElementSlownikowegoZrodlaDanych<Guid>> { Pozycje = { new ElementSlownikowegoZrodlaDanych<Guid> { Klucz = Dostawa, Wartosc = "Kurier" } } }
             });
             sfera.Baza.Dodaj(new ZaawansowanePoleWlasne
             {
@@ -38,7 +47,7 @@ namespace Nexo_Import_Towarow_XLS.Tests
 
             var bledy = Kolumny(ref asor, "Symbol", "T1", "Nazwa", "Koszulka", "Pole Własne 1", "bawełna", "Pole Własne 8", "stare",
                 "Pole Własne 8", " NULL ", "Pole Adv - Kolor", "czerwony", "Pole Adv - Sztuk w paczce", "6",
-                "Pole Adv - Sezon", "lato", "Pole Adv - Magazyn wysyłki", "mag");
+                "Pole Adv - Sezon", "lato", "Pole Adv - Magazyn wysyłki", "mag", "Pole Adv - Sposób dostawy", "kurier");
             Zapisz(asor);
 
             BezBledow(bledy);
@@ -49,6 +58,7 @@ namespace Nexo_Import_Towarow_XLS.Tests
             Assert.Equal("czerwony", adv["Kolor"]);
             Assert.Equal(6, adv["Sztuk w paczce"]);
             Assert.Equal(7, adv["Sezon"]);
+            Assert.Equal(Dostawa, adv["Sposób dostawy"]);
             Assert.Equal(sfera.PodajObiektTypu<IMagazyny>().Znajdz("MAG").Dane.Id, adv["Magazyn wysyłki"]);
         }
 
