@@ -330,6 +330,7 @@ namespace Nexo_Import_Towarow_XLS
         private string DodajDoKompletu(ref IAsortyment asor, DataRow dTableRow)
         {
             var result = "";
+            IAsortyment kompletPoz = null;
             try
             {
                 var zKomplet = "";
@@ -351,7 +352,7 @@ namespace Nexo_Import_Towarow_XLS
                         try
                         {
                             if (!Decimal.TryParse(dTableRow[colInd].ToString().Trim().Replace(".", ","),
-                                out zKompletIlosc)) result += "Błędna wartość pola zKompletu-Ilość - wartość nie jest liczbą";
+                                out zKompletIlosc)) { zKompletIlosc = Decimal.One; result += "Błędna wartość pola zKompletu-Ilość - wartość nie jest liczbą"; }
                         }
                         catch (Exception e)
                         {
@@ -364,7 +365,7 @@ namespace Nexo_Import_Towarow_XLS
                         try
                         {
                             if (!Decimal.TryParse(dTableRow[colInd].ToString().Trim().Replace(".", ","),
-                                out zKompletKoszt)) result += "Błędna wartość pola zKompletu-Koszt - wartość nie jest liczbą";
+                                out zKompletKoszt)) { zKompletKoszt = Decimal.MinusOne; result += "Błędna wartość pola zKompletu-Koszt - wartość nie jest liczbą"; }
                         }
                         catch (Exception e)
                         {
@@ -404,7 +405,7 @@ namespace Nexo_Import_Towarow_XLS
                     // rejected.
                     if (kompletDane.Rodzaj.Id != kompletType.Id)
                         throw new Exception("Asortyment \"" + zKomplet + "\" nie jest kompletem");
-                    IAsortyment kompletPoz = managerAsor.Znajdz(kompletDane);
+                    kompletPoz = managerAsor.Znajdz(kompletDane);
                     var symbolSkladnika = asor.Dane.Symbol;
                     // An existing component with the same symbol is updated rather than added
                     // again, so re-importing a row does not duplicate it.
@@ -462,6 +463,7 @@ namespace Nexo_Import_Towarow_XLS
             {
                 // Any error, including an unknown bundle or unit, is returned as text and the
                 // bundle stays unsaved.
+                kompletPoz?.Dispose();
                 result += "Błąd podczas próby dodawania do kompletu: " + e.Message;
             }
 

@@ -105,6 +105,7 @@ namespace Nexo_Import_Towarow_XLS
                             {
                                 asortyment.WycofajZmiany();
                                 asortyment.Usun();
+                                asortyment.Dispose();
                                 wynikOperacji.Status = EStatusOperacji.Usunieto;
                             }
                             else
@@ -216,6 +217,10 @@ namespace Nexo_Import_Towarow_XLS
             if (checkBoxAutoOperacje.IsChecked.Value && !timerAutoOperacji.Enabled)
             {
                 timerAutoOperacji.Enabled = true;
+            }
+            else if (e.Error != null)
+            {
+                System.Windows.MessageBox.Show(e.Error.Message);
             }
             else
             {
@@ -411,6 +416,7 @@ namespace Nexo_Import_Towarow_XLS
                                 // on a half-changed object.
                                 asortyment.WycofajZmiany();
                                 asortyment.Usun();
+                                asortyment.Dispose();
                                 wynikOperacji.Status = EStatusOperacji.Usunieto;
                             }
                             else
@@ -564,6 +570,10 @@ namespace Nexo_Import_Towarow_XLS
             {
                 timerAutoOperacji.Enabled = true;
             }
+            else if (e.Error != null)
+            {
+                System.Windows.MessageBox.Show(e.Error.Message);
+            }
             else
             {
                 if (raportWindow != null)
@@ -644,14 +654,14 @@ namespace Nexo_Import_Towarow_XLS
             timerAutoOperacji.Elapsed += timerAutoOperacji_Elapsed;
             #endregion
             #region Wersja
-            // Version text is compared as a number with dots removed, so "1.2.10" becomes 1210; a
-            // parse failure leaves the label unchanged.
+            // Version text is compared part by part, so "1.2.10" is older than "1.3.0"; a parse
+            // failure leaves the label unchanged.
             if (UstawieniaGlobalne.InfoOWersji != null && UstawieniaGlobalne.InfoOWersji[0] != null)
             {
                 try
                 {
-                    int wersja = int.Parse(UstawieniaGlobalne.Wersja.Replace(".", ""));
-                    int jestWersja = int.Parse(UstawieniaGlobalne.InfoOWersji[0].Replace(".", ""));
+                    Version wersja = Version.Parse(UstawieniaGlobalne.Wersja);
+                    Version jestWersja = Version.Parse(UstawieniaGlobalne.InfoOWersji[0]);
 
                     if (jestWersja == wersja)
                     {
@@ -746,7 +756,7 @@ namespace Nexo_Import_Towarow_XLS
             catch { }
         }
 
-        private async Task Zaladuj() => await Task.Run(() => webBrowser.Navigate(UstawieniaGlobalne.PromoLink));
+        private async Task Zaladuj() => await Dispatcher.InvokeAsync(() => webBrowser.Navigate(UstawieniaGlobalne.PromoLink));
 
         //metody globalne
         private void kreatorWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -820,10 +830,12 @@ namespace Nexo_Import_Towarow_XLS
             // for other reasons give different messages.
             if (!sfera.SprawdzHaslo(login, loginPass))
             {
+                sfera.Dispose();
                 throw new ArgumentException("Nieprawidłowa nazwa lub hasło użytkownika.");
             }
             if (!sfera.ZalogujOperatora(login, loginPass))
             {
+                sfera.Dispose();
                 throw new ArgumentException("Nie udało się zalogować mimo poprawnego hasła.\n\nByć może przekroczono liczbę stanowisk.");
             }
             // Manager objects are static and belong to the most recent connection, so they are

@@ -263,8 +263,12 @@ namespace Nexo_Import_Towarow_XLS
 		private void zapiszSchematButton_Click(object sender, RoutedEventArgs e)
 		{
 			// Each selected field is quoted and followed by ';', for example "Symbol";"Nazwa";,
-			// and the last ';' is then removed. With no rows the string is empty and Remove(-1)
-			// throws.
+			// and the last ';' is then removed, so at least one row is needed.
+			if (wiersze == null || wiersze.Count == 0)
+			{
+				System.Windows.MessageBox.Show("Musisz wczytać plik, który chcesz importować");
+				return;
+			}
 			string zapisanySchemat = "";
 			for (int i = 0; i < wiersze.Count(); i++)
 			{
@@ -442,8 +446,9 @@ namespace Nexo_Import_Towarow_XLS
 				{
 					UI_ZapiszUstawienia();
 					// The interval is given in minutes and stored in seconds: 15 in the box gives
-					// 900.
-					ustawionoSekund = Convert.ToInt32(textBoxPowtarzajAutoCo.Text) * 60;
+					// 900; an empty box keeps the last interval.
+					if (int.TryParse(textBoxPowtarzajAutoCo.Text, out int minuty))
+						ustawionoSekund = minuty * 60;
 
 					string doImportu = sciezkaTextBox.Text;
 
@@ -465,7 +470,9 @@ namespace Nexo_Import_Towarow_XLS
 						}
 						catch (Exception ex)
 						{
-							throw new Exception("Błąd podczas pobierania pliku:\n\n" + ex.Message);
+							System.Windows.MessageBox.Show("Błąd podczas pobierania pliku:\n\n" + ex.Message);
+							checkBoxAutoOperacje.IsChecked = false;
+							return;
 						}
 					}
 

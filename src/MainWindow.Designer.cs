@@ -40,6 +40,7 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             if (!decimal.TryParse(dTableRow[kolumna].ToString().Trim().Replace(".", ","), out materialDoIlosc))
                             {
+                                materialDoIlosc = 1;
                                 komunikat += "Błądna wartość pola MateriałDo-Ilość - wartość nie jest liczbą";
                             }
                         }
@@ -56,6 +57,7 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             if (!decimal.TryParse(dTableRow[kolumna].ToString().Trim().Replace(".", ","), out materialDoKoszt))
                             {
+                                materialDoKoszt = -1;
                                 komunikat += "Błądna wartość pola MateriałDo-Koszt - wartość nie jest liczbą";
                             }
                         }

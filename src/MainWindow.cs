@@ -41,6 +41,7 @@ namespace Nexo_Import_Towarow_XLS
                             wczytajButton.IsEnabled = true;
                             if ((myStream = openFileDialog1.OpenFile()) != null)
                             {
+                                myStream.Close();
                                 // The sheet list is cleared only on a new pick. The loaders fill
                                 // it only when it is empty, so a reload keeps the sheet the user
                                 // selected.
@@ -323,6 +324,7 @@ namespace Nexo_Import_Towarow_XLS
             }
             catch (Exception ex)
             {
+                excelConn?.Close();
                 if (wyswietlajMessageBox)
                 {
                     MessageBox.Show(ex.Message);

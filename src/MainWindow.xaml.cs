@@ -393,7 +393,11 @@ namespace Nexo_Import_Towarow_XLS
                 return;
             }
 
-            if (raportWindow != null)
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+            }
+            else if (raportWindow != null)
             {
                 raportWindow.Owner = this;
                 raportWindow.Show();
