@@ -200,19 +200,19 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             if (Dostawca_RodzajRabatu == "KC")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 1;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KUpust;
                             }
                             else if (Dostawca_RodzajRabatu == "PC")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 2;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust;
                             }
                             else if (Dostawca_RodzajRabatu == "KW")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 3;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KWartosciowy;
                             }
                             else if (Dostawca_RodzajRabatu == "PW")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 4;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy;
                             }
                             else
                             {
@@ -225,9 +225,9 @@ namespace Nexo_Import_Towarow_XLS
                             // kind 2 (PC). This has to happen before the percentage scaling below.
                             if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == null)
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 2;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust;
                             }
-                            if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 2 || asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 4)
+                            if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust || asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy)
                             {
                                 // For percentage kinds, values above 1 are read as whole percents
                                 // and values of 1 or less as fractions. For example, 15 becomes
@@ -447,19 +447,19 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             if (Odbiorca_RodzajRabatu == "KC")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 1;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KUpust;
                             }
                             else if (Odbiorca_RodzajRabatu == "PC")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 2;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust;
                             }
                             else if (Odbiorca_RodzajRabatu == "KW")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 3;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KWartosciowy;
                             }
                             else if (Odbiorca_RodzajRabatu == "PW")
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 4;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy;
                             }
                             else
                             {
@@ -473,9 +473,9 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == null)
                             {
-                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = 2;
+                                asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust;
                             }
-                            if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 2 || asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == 4)
+                            if (asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust || asortymentDlaPodmiotu.RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy)
                             {
                                 if (Odbiorca_Rabat > 1) Odbiorca_Rabat = Odbiorca_Rabat / 100;
                             }

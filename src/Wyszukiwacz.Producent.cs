@@ -275,19 +275,19 @@ namespace Nexo_Import_Towarow_XLS
 							// Rabat column converts.
 							if (wartosc == "KC")
 							{
-								asor.Dane.Producent().RodzajDeklarowanegoRabatu = 1;
+								asor.Dane.Producent().RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KUpust;
 							}
 							else if (wartosc == "PC")
 							{
-								asor.Dane.Producent().RodzajDeklarowanegoRabatu = 2;
+								asor.Dane.Producent().RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust;
 							}
 							else if (wartosc == "KW")
 							{
-								asor.Dane.Producent().RodzajDeklarowanegoRabatu = 3;
+								asor.Dane.Producent().RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.KWartosciowy;
 							}
 							else if (wartosc == "PW")
 							{
-								asor.Dane.Producent().RodzajDeklarowanegoRabatu = 4;
+								asor.Dane.Producent().RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy;
 							}
 							else
 							{
@@ -319,9 +319,9 @@ namespace Nexo_Import_Towarow_XLS
 								// not the stored amount.
 								if (asor.Dane.Producent().RodzajDeklarowanegoRabatu == null)
 								{
-									asor.Dane.Producent().RodzajDeklarowanegoRabatu = 2; // procent ceny
+									asor.Dane.Producent().RodzajDeklarowanegoRabatu = (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust; // procent ceny
 								}
-								if (asor.Dane.Producent().RodzajDeklarowanegoRabatu == 2 || asor.Dane.Producent().RodzajDeklarowanegoRabatu == 4) // procent ceny albo procent wartości
+								if (asor.Dane.Producent().RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PUpust || asor.Dane.Producent().RodzajDeklarowanegoRabatu == (byte)EProducenciDostawcyOdbiorcyRodzajRabatu.PWartosciowy) // procent ceny albo procent wartości
 								{
 									// A value above 1 is read as a whole percentage and divided by
 									// 100, so 15 becomes 0.15; a value of 1 or less is kept as a
