@@ -298,7 +298,7 @@ namespace Nexo_Import_Towarow_XLS
             }
             if (rodzaj == 1)
             {
-                ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Towar;
+                asor.Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Towar;
                 // The kind is set before the template is applied, and the column values are
                 // applied afterwards so they override template defaults.
                 asor.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Towar);
@@ -307,25 +307,25 @@ namespace Nexo_Import_Towarow_XLS
             }
             else if (rodzaj == 2)
             {
-                ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Usluga;
+                asor.Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Usluga;
                 // dla usług domyślny sposób rozbicia na default jest 1-push produkcji, czyli usuwam tu
-                ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.SposobRozbiciaNaPartie = 0;
+                asor.Dane.SposobRozbiciaNaPartie = (byte)SposobRozbiciaNaPartie.NieRozbijaj;
                 asor.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Usluga);
                 
             }
             else if (rodzaj == 4)
             {
-                ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Opakowanie;
+                asor.Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Opakowanie;
                 asor.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Opakowanie);
                 
             }
             else if (rodzaj == 8)
             {
-                ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Komplet;
+                asor.Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Komplet;
                 // obsluga trybu tworzenia kompletu
                 asor.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Komplet);
             }
-            else { ((InsERT.Mox.ObiektyBiznesowe.IObiektBiznesowy<Asortyment>)asor).Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Towar; // default jest Towar
+            else { asor.Dane.Rodzaj = managerRodzajuAsortymentu.DaneDomyslne.Towar; // default jest Towar
                 asor.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Towar);}
 
 
@@ -370,7 +370,7 @@ namespace Nexo_Import_Towarow_XLS
 
             String symbol = asor.Dane.Symbol;
 
-            String s1 = asor.Dane.Nazwa;
+            String nazwa = asor.Dane.Nazwa;
             // On a failed save the errors are collected, the object is disposed and asor is set to
             // null before throwing, so callers must not use asor after this exception.
             if (!asor.Zapisz())
@@ -403,7 +403,7 @@ namespace Nexo_Import_Towarow_XLS
             // were just before saving.
             wO.Symbol = symbol;
 
-            wO.Nazwa = s1;
+            wO.Nazwa = nazwa;
             return wO;
 
 

@@ -265,39 +265,39 @@ namespace Nexo_Import_Towarow_XLS
                             }
                             else
                             {
-                                using (var poczatek = managerPozCen.Utworz())
+                                using (var nowaPozCen = managerPozCen.Utworz())
                                 {
                                     // The entry must be bound to the list and the item before its
                                     // fields are set.
-                                    poczatek.DodajDoCennika(cennik, asor);
+                                    nowaPozCen.DodajDoCennika(cennik, asor);
                                     if (cenaKalkB)
-                                        poczatek.Dane.CenaKalkulacyjna = cenaKalk;
+                                        nowaPozCen.Dane.CenaKalkulacyjna = cenaKalk;
                                     if (cenaKosztB)
-                                        poczatek.Dane.SzacowanyKoszt = cenaKoszt;
+                                        nowaPozCen.Dane.SzacowanyKoszt = cenaKoszt;
                                     if (cenaNettoB)
-                                        poczatek.Dane.CenaNetto = cenaNetto;
+                                        nowaPozCen.Dane.CenaNetto = cenaNetto;
                                     if (cenaBruttoB)
-                                        poczatek.Dane.CenaBrutto = cenaBrutto;
+                                        nowaPozCen.Dane.CenaBrutto = cenaBrutto;
                                     if (cenaSzacKosztB)
-                                        poczatek.Dane.SzacowanyKoszt = cenaSzacKoszt;
+                                        nowaPozCen.Dane.SzacowanyKoszt = cenaSzacKoszt;
                                     if (cenaRabatDopB)
-                                        poczatek.Dane.RabatDopuszczalny = cenaRabatDop;
+                                        nowaPozCen.Dane.RabatDopuszczalny = cenaRabatDop;
                                     if (cenaRabatDomB)
                                     {
-                                        poczatek.Dane.RabatDomyslny = cenaRabatDom;
-                                        if (poczatek.Dane.RabatDomyslny > poczatek.Dane.RabatDopuszczalny)
+                                        nowaPozCen.Dane.RabatDomyslny = cenaRabatDom;
+                                        if (nowaPozCen.Dane.RabatDomyslny > nowaPozCen.Dane.RabatDopuszczalny)
                                         {
-                                            throw new Exception("Podawany rabat domyślny (" + poczatek.Dane.RabatDomyslny + ") jest wyższy niż dopuszczalny (" + poczatek.Dane.RabatDopuszczalny + "). Zwiększ najpierw rabat dopuszczalny.");
+                                            throw new Exception("Podawany rabat domyślny (" + nowaPozCen.Dane.RabatDomyslny + ") jest wyższy niż dopuszczalny (" + nowaPozCen.Dane.RabatDopuszczalny + "). Zwiększ najpierw rabat dopuszczalny.");
                                         }
                                     }
                                     if (cenaSztywnaB)
-                                        poczatek.Dane.CenaSztywnaNaDokumencie = (bool)cenaSztywna;
+                                        nowaPozCen.Dane.CenaSztywnaNaDokumencie = (bool)cenaSztywna;
                                     // A new entry gets the same threshold that the lookup used, so
                                     // the next import of the row finds and updates it.
-                                    poczatek.Dane.IloscMinAsortymentu = (decimal)prog;
-                                    if (!poczatek.Zapisz())
+                                    nowaPozCen.Dane.IloscMinAsortymentu = (decimal)prog;
+                                    if (!nowaPozCen.Zapisz())
                                     {
-                                        poczatek.WypiszBledy();
+                                        nowaPozCen.WypiszBledy();
                                         result += "Błąd zapisu cen dla cennika " + cennik.Tytul + ": " + Rozszerzenia.getBledy();
                                     }
                                 }

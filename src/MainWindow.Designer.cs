@@ -39,12 +39,8 @@ namespace Nexo_Import_Towarow_XLS
         private static int ustawionoSekund = 0;
         private static int ileWyswietlonoRazyMsgBoxZTimera = 0;
         private static bool ZapisanoSchematLokalnie = false;
-        /// <summary>
-        /// CsvKolumna holds the field delimiter and CsvSeparator the quote character, despite the
-        /// names.
-        /// </summary>
         private static char CsvKolumna = ';';
-        private static char CsvSeparator = '"';
+        private static char CsvKwalifikatorTekstu = '"';
         private static string CsvKodowanie = "UTF-8";
         private static bool CsvPierwszyHeader = true;
         private static DataTable wczytanySchematDT = null;
@@ -340,17 +336,17 @@ namespace Nexo_Import_Towarow_XLS
             dataGridView1.Columns.Add(new DataGridTemplateColumn { Header = "Wybrane pole", CellTemplate = new DataTemplate { VisualTree = poleComboFactory } });
             dataGridView1.Columns.Add(new DataGridTemplateColumn { CellTemplate = new DataTemplate { VisualTree = resetButtonFactory } });
 
-            var panelGorny = new StackPanel();
-            panelGorny.Children.Add(windowsFormsHost1);
-            panelGorny.Children.Add(panelUstawien);
-            panelGorny.Children.Add(panelPostepu);
-            panelGorny.Children.Add(panelInformacji);
-            panelGorny.Children.Add(panelPliku);
-            var przewijanyPanelGorny = new ScrollViewer { Content = panelGorny, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
-            DockPanel.SetDock(przewijanyPanelGorny, Dock.Left);
+            var panelLewy = new StackPanel();
+            panelLewy.Children.Add(windowsFormsHost1);
+            panelLewy.Children.Add(panelUstawien);
+            panelLewy.Children.Add(panelPostepu);
+            panelLewy.Children.Add(panelInformacji);
+            panelLewy.Children.Add(panelPliku);
+            var przewijanyPanelLewy = new ScrollViewer { Content = panelLewy, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
+            DockPanel.SetDock(przewijanyPanelLewy, Dock.Left);
 
             var panelGlowny = new DockPanel();
-            panelGlowny.Children.Add(przewijanyPanelGorny);
+            panelGlowny.Children.Add(przewijanyPanelLewy);
             panelGlowny.Children.Add(dataGridView1);
             Content = panelGlowny;
         }

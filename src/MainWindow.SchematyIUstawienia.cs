@@ -723,17 +723,17 @@ namespace Nexo_Import_Towarow_XLS
 			{
 				string staraNazwaWybranegoPola = e.RemovedItems[0].ToString(); // aby w przypadku wyboru duplikatu pola przywrócić tę nazwę
 
-				if (sender is System.Windows.Controls.ComboBox checkBox)
+				if (sender is System.Windows.Controls.ComboBox comboBox)
 				{
 					try
 					{
 						// The click flag is cleared first so that the selection changes made below
 						// do not run this handler again.
 						userKliknalComboBoxDgv = false;
-						string nazwaPola = checkBox.SelectedItem.ToString();
+						string nazwaPola = comboBox.SelectedItem.ToString();
 						if (nazwaPola == "StanMagazynowy")
 						{
-							checkBox.SelectedIndex = 0;
+							comboBox.SelectedIndex = 0;
 							System.Windows.Window form = new StanyInfoWindow() { Owner = this };
 							form.ShowDialog();
 						}
@@ -742,9 +742,9 @@ namespace Nexo_Import_Towarow_XLS
 						if (!JestPolemMulti(nazwaPola))
 						{
 							UI_Zaladowano = false; // aby nie poszły 3 komunikaty
-							if (!String.IsNullOrWhiteSpace(checkBox?.ToolTip?.ToString()))
+							if (!String.IsNullOrWhiteSpace(comboBox?.ToolTip?.ToString()))
 							{
-								if (int.TryParse(checkBox.ToolTip.ToString(), out int idx))
+								if (int.TryParse(comboBox.ToolTip.ToString(), out int idx))
 								{
 									// The ToolTip holds the row index; a field counts as a
 									// duplicate only when it is selected in a different row.
@@ -752,7 +752,7 @@ namespace Nexo_Import_Towarow_XLS
 									if (duplicateIndex > -1)
 									{
 										System.Windows.MessageBox.Show("To pole jest już zaznaczone na pozycji " + (duplicateIndex + 1), "Pole już wybrane", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-										checkBox.SelectedItem = staraNazwaWybranegoPola;
+										comboBox.SelectedItem = staraNazwaWybranegoPola;
 									}
 								}
 							}

@@ -254,10 +254,10 @@ namespace Nexo_Import_Towarow_XLS
                             CsvKodowanie = form.encode;
                             CsvKolumna = form.column;
                             CsvPierwszyHeader = true;
-                            CsvSeparator = form.text;
+                            CsvKwalifikatorTekstu = form.text;
                         }
 
-                        dTable = GetDataTableFromCsv(source, CsvKolumna, CsvSeparator, CsvKodowanie);
+                        dTable = GetDataTableFromCsv(source, CsvKolumna, CsvKwalifikatorTekstu, CsvKodowanie);
                         if (arkuszeCombo.Items.Count == 0)
                         {
                             // A CSV has no sheets. A single placeholder entry keeps the sheet

@@ -169,10 +169,10 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             // The returnable packaging is another product, looked up by its
                             // symbol. If none is found, the current setting stays unchanged.
-                            var jm = managerAsortymentow.Dane.WyszukajPoSymbolu(wartosc);
-                            if (jm != null)
+                            var opakowanie = managerAsortymentow.Dane.WyszukajPoSymbolu(wartosc);
+                            if (opakowanie != null)
                             {
-                                s.OpakowanieZwrotne = jm;
+                                s.OpakowanieZwrotne = opakowanie;
                             }
                             else
                             {
@@ -250,19 +250,19 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             var jmPBr = asor.JednostkiMiary.PobierzPodstawowaJednostkaMiary();
 
-                            decimal kod = 0;
+                            decimal masaBrutto = 0;
                             // Dots become commas so that "1.5" parses as 1.5 under a culture that
                             // uses a comma as the decimal separator. Under that culture a cell
                             // with "1,5" gives the same result.
-                            if (Decimal.TryParse(wartosc.Replace(".", ","), out kod))
+                            if (Decimal.TryParse(wartosc.Replace(".", ","), out masaBrutto))
                             {
                                 // The comparison uses the net mass as it is before this column. So
                                 // the order of the mass columns matters: net 2 read before gross 2
                                 // leaves MasaNettoTakaSamaJakBrutto unchanged, while gross 2
                                 // against an earlier net 3 clears it.
-                                if (jmPBr.MasaNetto != kod)
+                                if (jmPBr.MasaNetto != masaBrutto)
                                     jmPBr.MasaNettoTakaSamaJakBrutto = false;
-                                jmPBr.Masa = kod;
+                                jmPBr.Masa = masaBrutto;
                             }
                             else
                             {
@@ -282,14 +282,14 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             var jmPNe = asor.JednostkiMiary.PobierzPodstawowaJednostkaMiary();
 
-                            decimal kod = 0;
-                            if (Decimal.TryParse(wartosc.Replace(".", ","), out kod))
+                            decimal masaNetto = 0;
+                            if (Decimal.TryParse(wartosc.Replace(".", ","), out masaNetto))
                             {
                                 // This mirrors the gross case: the flag is cleared only when the
                                 // new net differs from the gross already set on the unit.
-                                if (jmPNe.Masa != kod)
+                                if (jmPNe.Masa != masaNetto)
                                     jmPNe.MasaNettoTakaSamaJakBrutto = false;
-                                jmPNe.MasaNetto = kod;
+                                jmPNe.MasaNetto = masaNetto;
                             }
                             else
                             {
@@ -358,11 +358,11 @@ namespace Nexo_Import_Towarow_XLS
                         {
                             var jmPO = asor.JednostkiMiary.PobierzPodstawowaJednostkaMiary();
 
-                            decimal kod = 0;
+                            decimal objetosc = 0;
                             // The text is parsed as it stands, with no dot-to-comma replacement.
-                            if (Decimal.TryParse(wartosc, out kod))
+                            if (Decimal.TryParse(wartosc, out objetosc))
                             {
-                                jmPO.Objetosc = kod;
+                                jmPO.Objetosc = objetosc;
                             }
                             else
                             {

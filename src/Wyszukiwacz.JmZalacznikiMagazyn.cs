@@ -32,7 +32,7 @@ namespace Nexo_Import_Towarow_XLS
             string dodatkowaJmKK = "";
             string dodJmJm = "";
             bool UF = false;
-            string nazwaDLaUF = "";
+            string nazwaDlaUF = "";
             // -1 marks "no PLU given". Any parsed value of 0 or more overwrites the item's PLU
             // later; a negative value in the sheet leaves it untouched.
             int PLU = -1;
@@ -109,7 +109,7 @@ namespace Nexo_Import_Towarow_XLS
                 }
                 else if (zmienna.Equals("DodatkowaJednostkaMiary-NazwaDlaUF"))
                 {
-                    nazwaDLaUF = dTableRow.ItemArray[j].ToString();
+                    nazwaDlaUF = dTableRow.ItemArray[j].ToString();
                 }
                 else if (zmienna.Equals("DodatkowaJednostkaMiary-KodPLU"))
                 {
@@ -334,9 +334,9 @@ namespace Nexo_Import_Towarow_XLS
                     jmAsortymentu.SynchronizujZUrzadzeniem = UF;
 
                     // An empty name keeps the unit's current fiscal-device name.
-                    if (nazwaDLaUF != "")
+                    if (nazwaDlaUF != "")
                     {
-                        jmAsortymentu.NazwaAsortymentuDlaUrzadzeniaFiskalnego = nazwaDLaUF;
+                        jmAsortymentu.NazwaAsortymentuDlaUrzadzeniaFiskalnego = nazwaDlaUF;
                     }
 
                     if (PLU > -1)

@@ -261,7 +261,7 @@ namespace Nexo_Import_Towarow_XLS
             {
                 if (!model.Zapisz())
                 {
-                    Rozszerzenia.WypiszBledy((IObiektBiznesowy)model);
+                    Rozszerzenia.WypiszBledy(model);
                     throw new Exception(Rozszerzenia.getBledy());
                 }
             }
@@ -286,7 +286,7 @@ namespace Nexo_Import_Towarow_XLS
             String symbolAsortymentu = "";
             List<String> wlasciwosci = new List<string>();
             List<String> cechyDostepne = new List<string>();
-            String wariantDoUsuniecie = null;
+            String wariantDoUsuniecia = null;
 
             #region Wyszukiwanie w Schemacie w poszukiwaniu wszystkich informacji o ustawieniach Wariantu modelu
             for (int i = 0; i < dTableRow.ItemArray.Length; i++)
@@ -296,7 +296,7 @@ namespace Nexo_Import_Towarow_XLS
                 else if (komorkaSchematu.Equals("Model-UstawWariant")) { symbolAsortymentu = dTableRow.ItemArray[i].ToString(); }
                 else if (komorkaSchematu.Equals("Model-DodajWłaściwość")) { wlasciwosci.Add(dTableRow.ItemArray[i].ToString()); }
                 else if (komorkaSchematu.Equals("Model-CechaWariantu")) { cechyDostepne.Add(dTableRow.ItemArray[i].ToString()); }
-                else if (komorkaSchematu.Equals("Model-UsuńWariant")) { wariantDoUsuniecie = dTableRow.ItemArray[i].ToString(); }
+                else if (komorkaSchematu.Equals("Model-UsuńWariant")) { wariantDoUsuniecia = dTableRow.ItemArray[i].ToString(); }
             }
             #endregion
 
@@ -313,14 +313,14 @@ namespace Nexo_Import_Towarow_XLS
 
             #region Usuwanie wariantu modelu
             // Any non-blank Model-UsuńWariant value switches the row into remove mode.
-            if (!String.IsNullOrWhiteSpace(wariantDoUsuniecie))
+            if (!String.IsNullOrWhiteSpace(wariantDoUsuniecia))
             {
                 try
                 {
-                    result.Symbol = wariantDoUsuniecie;
+                    result.Symbol = wariantDoUsuniecia;
                     //Pobieranie asortymentu (wariantu) z modelu
-                    Asortyment wariantModelu = model.Dane.Asortymenty.FirstOrDefault(a => a.Symbol.ToLower() == wariantDoUsuniecie.ToLower());
-                    if(wariantModelu == null) { throw new Exception("Błąd usuwania wariantu \"" + wariantDoUsuniecie + "\" z modelu: Taki asortyment nie jest przypisany do tego modelu."); }
+                    Asortyment wariantModelu = model.Dane.Asortymenty.FirstOrDefault(a => a.Symbol.ToLower() == wariantDoUsuniecia.ToLower());
+                    if(wariantModelu == null) { throw new Exception("Błąd usuwania wariantu \"" + wariantDoUsuniecia + "\" z modelu: Taki asortyment nie jest przypisany do tego modelu."); }
 
                     //Pobranie asortymentu obiektowo (manager)
                     if (model.Dane.Asortymenty.Any(x => x.Id == wariantModelu.Id))
@@ -388,7 +388,7 @@ namespace Nexo_Import_Towarow_XLS
                 if (model.Zapisz()) { result.Status = EStatusOperacji.Zaktualizowano; }
                 else
                 {
-                    Rozszerzenia.WypiszBledy((IObiektBiznesowy)model);
+                    Rozszerzenia.WypiszBledy(model);
                     throw new Exception(Rozszerzenia.getBledy());
                 }
             }
@@ -505,7 +505,7 @@ namespace Nexo_Import_Towarow_XLS
                     //Zmiany o zapisane w bazie, odczytanie wpisanych danych przez system, potwierdzenie DODANIA!
                     if (!asortyment.Zapisz())
                     {
-                        Rozszerzenia.WypiszBledy((IObiektBiznesowy)asortyment);
+                        Rozszerzenia.WypiszBledy(asortyment);
                         asortyment.Dispose();
                         throw new Exception(Rozszerzenia.getBledy());
                     }

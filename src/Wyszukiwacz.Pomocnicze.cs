@@ -107,18 +107,18 @@ namespace Nexo_Import_Towarow_XLS
             {
                 try
                 {
-                    ICechaAsortymentu cechaa = cechaAsortymentuManager.Utworz();
-                    cechaa.Dane.Nazwa = cechaS;
+                    ICechaAsortymentu cecha = cechaAsortymentuManager.Utworz();
+                    cecha.Dane.Nazwa = cechaS;
                     // A failed save is reported like a failed property save, and nothing is
                     // handed on.
-                    if (!cechaa.Zapisz())
+                    if (!cecha.Zapisz())
                     {
-                        cechaa.WypiszBledy();
-                        cechaa.Dispose();
+                        cecha.WypiszBledy();
+                        cecha.Dispose();
                         throw new Exception(Rozszerzenia.getBledy());
                     }
-                    ch = cechaa.Dane;
-                    cechaa.Dispose();
+                    ch = cecha.Dane;
+                    cecha.Dispose();
                 }
                 catch (Exception e)
                 {
@@ -157,8 +157,7 @@ namespace Nexo_Import_Towarow_XLS
             // Expected layout is Właściwość:Cecha:CzyUnikalna:CzyWymagana:DomyślnaCecha. Only the
             // first part is required, and each further flag applies only if that position is
             // present.
-            string[] tmp = daneWlasciwosci.Split(':');
-            var daneWlasciwosc = tmp.ToList();
+            var daneWlasciwosc = daneWlasciwosci.Split(':').ToList();
 
             if (daneWlasciwosc.Count == 0)
             {
@@ -303,24 +302,24 @@ namespace Nexo_Import_Towarow_XLS
             // Uses the static managerCechy, which must be initialised before this is called. A
             // feature name is trimmed, so " XL" and "XL" resolve to one feature.
             var szukanaCecha = managerCechy.Dane.Wszystkie().Where(c => c.Nazwa.ToLower() == cechaS.ToLower()).FirstOrDefault();
-            ICechaAsortymentu cechaa = null;
+            ICechaAsortymentu cecha = null;
 
             if (szukanaCecha == null)
             {
                 try
                 {
-                    cechaa = managerCechy.Utworz();
-                    cechaa.Dane.Nazwa = cechaS;
-                    if (cechaa.Zapisz())
+                    cecha = managerCechy.Utworz();
+                    cecha.Dane.Nazwa = cechaS;
+                    if (cecha.Zapisz())
                     {
-                        szukanaCecha = cechaa.Dane;
+                        szukanaCecha = cecha.Dane;
                     }
                     else
                     {
                         // The failed object is disposed before throwing, and the outer catch
                         // rewraps the message.
-                        cechaa.WypiszBledy();
-                        cechaa.Dispose();
+                        cecha.WypiszBledy();
+                        cecha.Dispose();
                         throw new Exception(Rozszerzenia.getBledy());
                     }
                 }
@@ -329,33 +328,33 @@ namespace Nexo_Import_Towarow_XLS
                     throw new Exception("Dodawanie cechy niepowiodło się: " + e.Message);
                 }
             }
-            else { cechaa = managerCechy.Znajdz(szukanaCecha); }
+            else { cecha = managerCechy.Znajdz(szukanaCecha); }
             // sprawdzanie, czy podana cecha jest dodana do podanej właściwości
 
             if (!wlasciwosc.CechyAsortymentu.Any(c => c.Id == szukanaCecha.Id))
             {
                 try
                 {   //dodaj wiazanie
-                    // The binding is added from the feature side and persisted by saving cechaa,
+                    // The binding is added from the feature side and persisted by saving cecha,
                     // not the property.
-                    cechaa.Dane.Wlasciwosci.Add(wlasciwosc);
+                    cecha.Dane.Wlasciwosci.Add(wlasciwosc);
                 }
                 catch (Exception e)
                 {
-                    cechaa.Dispose();
+                    cecha.Dispose();
                     throw new Exception("Błąd podczas dodawania cechy do właściwości " + cechaS + ": " + e.Message);
                 }
-                if (!cechaa.Zapisz())
+                if (!cecha.Zapisz())
                 {
-                    cechaa.WypiszBledy();
-                    cechaa.Dispose();
+                    cecha.WypiszBledy();
+                    cecha.Dispose();
                     throw new Exception("Błąd podczas zapisywania właściwości modelu " + wlasciwosc.Nazwa + ": " + Rozszerzenia.getBledy());
                 }
             } // if not contains
             // Only features that were found are disposed here. A newly created feature saved
             // successfully is also disposed here.
-            if (cechaa != null)
-                cechaa.Dispose();
+            if (cecha != null)
+                cecha.Dispose();
         }
 
         /// <summary>
@@ -374,12 +373,10 @@ namespace Nexo_Import_Towarow_XLS
         /// <returns>Output wyczyszczony znakowo, np. "321,32"</returns>
         static string CzyscCene(string cenaInput)
         {
-            string cenaOutput = "";
             // Result for " 321.32 zł " is "321,32". Only the currency markers PLN and ZŁ and
             // ordinary spaces are removed; a value like "1.234,50" becomes "1,234,50", which will
             // not parse.
-            cenaOutput = cenaInput.ToUpper().Trim().Replace(".", ",").Replace("PLN", "").Replace("ZŁ", "").Replace(" ", "");
-            return cenaOutput;
+            return cenaInput.ToUpper().Trim().Replace(".", ",").Replace("PLN", "").Replace("ZŁ", "").Replace(" ", "");
         }
         /// <summary>
         /// Usuwanie folderu z tymczasowo pobranymi zdjęciami
@@ -501,8 +498,7 @@ namespace Nexo_Import_Towarow_XLS
             if (!string.IsNullOrWhiteSpace(wartosc))
             {
                 //JednostkaMiary
-                var jm = managerJednostekMiar.Dane.Wszystkie().Where(x => x.IsInRecycleBin == false && (x.Symbol.ToLower() == wartosc.ToLower() || x.Nazwa.ToLower() == wartosc.ToLower() || x.Aliasy.Any(a => a.Alias.ToLower() == wartosc.ToLower()))).FirstOrDefault();
-                return jm;
+                return managerJednostekMiar.Dane.Wszystkie().Where(x => x.IsInRecycleBin == false && (x.Symbol.ToLower() == wartosc.ToLower() || x.Nazwa.ToLower() == wartosc.ToLower() || x.Aliasy.Any(a => a.Alias.ToLower() == wartosc.ToLower()))).FirstOrDefault();
             } //if is not null, or whitespace
             return null;
         }

@@ -128,15 +128,15 @@ namespace Nexo_Import_Towarow_XLS
                                     // gallery calls below fail.
                                     ZdjeciaLocalPath.Add(temporaryFileName);
 
-                                    var zdjecie = asor.PobierzGalerieZdjec();
-                                    zdjecie.DodajZdjecie(temporaryFileName);
+                                    var galeria = asor.PobierzGalerieZdjec();
+                                    galeria.DodajZdjecie(temporaryFileName);
                                     // The picture just added is taken to be the last one in the
                                     // gallery. This holds only if DodajZdjecie appends to the end.
                                     // With LastOrDefault, an empty gallery leaves the main picture
                                     // unchanged and raises no error.
-                                    IZdjecie item = zdjecie.PobierzZdjecia().LastOrDefault();
+                                    IZdjecie item = galeria.PobierzZdjecia().LastOrDefault();
                                     if (item != null)
-                                        zdjecie.UstawJakoPodstawowe(item);
+                                        galeria.UstawJakoPodstawowe(item);
                                 }
                             }
                             catch (Exception ex)
@@ -150,11 +150,11 @@ namespace Nexo_Import_Towarow_XLS
                             {
                                 try
                                 {
-                                    var zdjecie = asor.PobierzGalerieZdjec();
-                                    zdjecie.DodajZdjecie(wartosc);
-                                    IZdjecie item = zdjecie.PobierzZdjecia().LastOrDefault();
+                                    var galeria = asor.PobierzGalerieZdjec();
+                                    galeria.DodajZdjecie(wartosc);
+                                    IZdjecie item = galeria.PobierzZdjecia().LastOrDefault();
                                     if (item != null)
-                                        zdjecie.UstawJakoPodstawowe(item);
+                                        galeria.UstawJakoPodstawowe(item);
 
                                 }
                                 catch (Exception ex)

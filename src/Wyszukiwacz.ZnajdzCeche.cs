@@ -394,8 +394,7 @@ namespace Nexo_Import_Towarow_XLS
                             // GetBoolValue is called with true as its second argument here. If it
                             // still returns null, reading .Value throws and the catch below
                             // records the error.
-                            bool? obrotMarza = GetBoolValue(wartosc, true);
-                            asor.Dane.PodlegaObrotowiVATMarza = obrotMarza.Value;
+                            asor.Dane.PodlegaObrotowiVATMarza = GetBoolValue(wartosc, true).Value;
                         }
                         catch (Exception e)
                         {
@@ -890,15 +889,13 @@ namespace Nexo_Import_Towarow_XLS
                 case "Pełna Charakterystyka-DopiszPo":
                     {
                         if (String.IsNullOrEmpty(wartosc)) break;
-                        string tmp = asor.Dane.PelnaCharakterystyka + wartosc;
-                        asor.Dane.PelnaCharakterystyka = tmp;
+                        asor.Dane.PelnaCharakterystyka = asor.Dane.PelnaCharakterystyka + wartosc;
                         break;
                     }
                 case "Pełna Charakterystyka-DopiszPrzed":
                     {
                         if (String.IsNullOrEmpty(wartosc)) break;
-                        string tmp = wartosc + asor.Dane.PelnaCharakterystyka;
-                        asor.Dane.PelnaCharakterystyka = tmp;
+                        asor.Dane.PelnaCharakterystyka = wartosc + asor.Dane.PelnaCharakterystyka;
                         break;
                     }
                 case "Pełna Charakterystyka-Plik":
@@ -911,8 +908,7 @@ namespace Nexo_Import_Towarow_XLS
                             // working directory.
                             if (File.Exists(wartosc))
                             {
-                                string pelnaCharakterystyka = File.ReadAllText(wartosc);
-                                asor.Dane.PelnaCharakterystyka = pelnaCharakterystyka;
+                                asor.Dane.PelnaCharakterystyka = File.ReadAllText(wartosc);
                             }
                             else
                             {
@@ -1370,7 +1366,7 @@ namespace Nexo_Import_Towarow_XLS
                             if (tab.Count > 0)
                             {
                                 string cena = CzyscCene(tab[0]);
-                                JednostkaMiaryAsortymentu jmAsorId = asor.Dane.PodstawowaJednostkaMiaryAsortymentu;
+                                JednostkaMiaryAsortymentu wybranaJm = asor.Dane.PodstawowaJednostkaMiaryAsortymentu;
                                 string jmStr = tab.Count > 1 ? tab[1] : null;
                                 if (!String.IsNullOrEmpty(jmStr))
                                 {
@@ -1380,14 +1376,14 @@ namespace Nexo_Import_Towarow_XLS
                                     var jmAsor = asor.Dane.JednostkiMiar.FirstOrDefault(x => x.JednostkaMiary.Symbol.ToLower() == jmStr.ToLower() || x.JednostkaMiary.Aliasy.Any(a => a.Alias.ToLower() == jmStr.ToLower()));
                                     if (jmAsor == null)
                                         throw new Exception("Asortyment nie posiada jednostki miary \"" + jmStr + "\"");
-                                    jmAsorId = jmAsor;
+                                    wybranaJm = jmAsor;
                                 }
                                 decimal cenaD = new decimal();
                                 if (decimal.TryParse(cena, out cenaD))
                                 {
                                     try
                                     {
-                                        var jmAsortymentu = asor.Dane.JednostkiMiar.FirstOrDefault(x => x.JednostkaMiary.Id == jmAsorId.JednostkaMiary.Id);
+                                        var jmAsortymentu = asor.Dane.JednostkiMiar.FirstOrDefault(x => x.JednostkaMiary.Id == wybranaJm.JednostkaMiary.Id);
                                         if (jmAsortymentu != null)
                                         {
                                             // The netto price creates a lowest-price history entry

@@ -268,8 +268,7 @@ namespace Nexo_Import_Towarow_XLS
                             {
                                 // .Value throws when GetBoolValue returns null. The catch below
                                 // turns that into an error line, and the current setting is kept.
-                                bool uwzgledniaj = GetBoolValue(wartosc, true).Value;
-                                asor.Dane.UwzglednianyWIntrastacie = uwzgledniaj;
+                                asor.Dane.UwzglednianyWIntrastacie = GetBoolValue(wartosc, true).Value;
                             }
                             catch (Exception ex)
                             {
